@@ -16,6 +16,7 @@ namespace RalnoVan.Controller
     SettingTimeSpan,
     MovingHead,
     ResettingTail,
-    Rewinding
+    Rewinding,
+    None
   }
 }

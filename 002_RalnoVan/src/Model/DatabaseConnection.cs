@@ -45,11 +45,14 @@ namespace RalnoVan.Model
         /// Returns the row count that Fill reports, or -1 on any exception. After a failure,
         /// MyDataTable is a new empty table.
         /// </summary>
-        public int RunSqlCommand(StringBuilder sb)
+        public int RunSqlCommand(StringBuilder sb, params object[] values)
         {
             string query = sb.ToString();
             // Each call replaces the adapter from the previous call.
             MyDataAdapter = new SQLiteDataAdapter(query, MyConnection);
+            // Values are bound in order to the parameters @p0, @p1, ...
+            for (int i = 0; i < values.Length; i++)
+                MyDataAdapter.SelectCommand.Parameters.AddWithValue("@p" + i, values[i]);
             int rows;
             try
             {

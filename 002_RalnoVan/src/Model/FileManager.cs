@@ -235,7 +235,7 @@ namespace RalnoVan.Model {
                     //Get the hardware version number to only allow spy and analyzer imports
                     HardwareVersion hw = (HardwareVersion) Enum.Parse(typeof(HardwareVersion), obj.ToString());
                     args.HardwareVersion = hw;
-                    if ((HardwareVersion.WiSpyNone != hw) && (HardwareVersion.Chan33 != hw)) 
+                    if ((HardwareVersion.None != hw) && (HardwareVersion.Chan33 != hw)) 
                     {
                         args.IsHardwareVersionSupported = false;
                         args.Error = "Unsupported Device Hardware Version";

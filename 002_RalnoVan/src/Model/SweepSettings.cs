@@ -27,7 +27,8 @@ namespace RalnoVan.Model
     WiSpyV1 = 1,
     WiSpy24X = 2,
     WiSpyDBx = 3,
-    WiSpy900X = 4
+    WiSpy900X = 4,
+    Chan33 = 5
   }
 
   /// <summary>

@@ -610,5 +610,29 @@ namespace RalnoVan.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        public static string NetworksTableName {
+            get {
+                return ResourceManager.GetString("NetworksTableName", resourceCulture);
+            }
+        }
+        
+        public static string ColNameRssi {
+            get {
+                return ResourceManager.GetString("ColNameRssi", resourceCulture);
+            }
+        }
+        
+        public static string WIFI_NETWORKS_METAINFO_NAME {
+            get {
+                return ResourceManager.GetString("WIFI_NETWORKS_METAINFO_NAME", resourceCulture);
+            }
+        }
+        
+        public static string WIFI_CHANNELS_METAINFO_NAME {
+            get {
+                return ResourceManager.GetString("WIFI_CHANNELS_METAINFO_NAME", resourceCulture);
+            }
+        }
     }
 }

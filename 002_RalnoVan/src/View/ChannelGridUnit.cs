@@ -49,7 +49,7 @@ namespace RalnoVan.View
 			// MyChannelGridView
 			// 
 			this.MyChannelGridView.BackColor = System.Drawing.Color.Black;
-			this.MyChannelGridView.ChannelType = RalnoVan.Model.WiFi.ChannelTypes.Network;
+			this.MyChannelGridView.ChannelType = ChannelTypes.Network;
 			this.MyChannelGridView.DarkHeaderColor = System.Drawing.Color.FromArgb(((int)(((byte)(154)))), ((int)(((byte)(154)))), ((int)(((byte)(154)))));
 			this.MyChannelGridView.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.MyChannelGridView.ForeColor = System.Drawing.Color.LimeGreen;
@@ -126,7 +126,7 @@ namespace RalnoVan.View
 						int zeroAmpPoint;
 						// The zero-amplitude bin depends on the hardware band, 8 for the 2.4 GHz
 						// unit and 98 otherwise.
-						if (IncomingSweepCollection.Instance.MyDeviceModel.MyHardwareVersion == HardwareVersion.Wi_Spy_24)
+						if (IncomingSweepCollection.Instance.MyDeviceModel.MyHardwareVersion == HardwareVersion.WiSpy24X)
 							zeroAmpPoint = 8;	// 2.4 GHz
 						else
 							zeroAmpPoint = 98;	// 900 MHz

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using RalnoVan.Control;
 using RalnoVan.Controller;
 using RalnoVan.Model;
 using RalnoVan.Model.WiFi;
@@ -73,7 +72,7 @@ namespace RalnoVan.View
 
         public override string DisplayedName
         {
-            get { return Resources.NetworksTableName; }
+            get { return Properties.Resources.NetworksTableName; }
         }
 
         public override DateTime ReportHeadTime
@@ -95,7 +94,7 @@ namespace RalnoVan.View
                 // has a description.
                 if (description == string.Empty)
                 {
-                    description = Resources.NetworksTableDefaultDescription;
+                    description = Properties.Resources.NetworksTableDefaultDescription;
                 }
                 return description;
             }
@@ -109,7 +108,7 @@ namespace RalnoVan.View
 
         public override string DefaultReportText
         {
-            get { return Resources.NetworksTableDefaultDescription; }
+            get { return Properties.Resources.NetworksTableDefaultDescription; }
         }
 
         private SortableBindingList<AccessPoint> _myDataModel;
@@ -394,7 +393,7 @@ namespace RalnoVan.View
                         dataGridViewColumn = dataGridView.Columns[columnIndex[j]];
                         // The signal column renders a sparkline, so its text is taken from the
                         // model's Rssi value instead of the cell's formatted value.
-                        if (dataGridViewColumn.HeaderText == Resources.ColNameRssi)
+                        if (dataGridViewColumn.HeaderText == Properties.Resources.ColNameRssi)
                         {
                             if (MyDataModel[row.Index].Rssi.ToString() != null)
                             {
@@ -615,7 +614,7 @@ namespace RalnoVan.View
             this.Spark.DataPropertyName = "Rssi";
             sparkStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
             this.Spark.DefaultCellStyle = sparkStyle;
-            this.Spark.HeaderText = Resources.ColNameRssi;
+            this.Spark.HeaderText = Properties.Resources.ColNameRssi;
             this.Spark.MinimumWidth = 50;
             this.Spark.Name = "Rssi";
             this.Spark.ReadOnly = true;

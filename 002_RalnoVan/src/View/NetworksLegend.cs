@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using RalnoVan.Model.WiFi;
-using TimeCourseGraph;
+using static RalnoVan.View.TimeCourseGraph;
 
 #endregion Using Directives
 

@@ -200,7 +200,7 @@ namespace RalnoVan.View
                 case PlayerState.Playing:
                     this.SetButtonState_Play();
                     break;
-                case PlayerState.Rewind:
+                case PlayerState.Rewinding:
                     this.SetButtonState_Rewind();
                     break;
             }

@@ -79,8 +79,8 @@ namespace RalnoVan.View
 
 				// Repaint the track bar only while playback is running; the time labels above
 				// still update when paused or stopped.
-				if (Controller.DataPlayer.Instance.MyCurrentCommand.MyState != Controller.PlayerState.PAUSE &&
-					Controller.DataPlayer.Instance.MyCurrentCommand.MyState != Controller.PlayerState.STOP)
+				if (Controller.DataPlayer.Instance.MyCurrentCommand.MyState != Controller.PlayerState.Paused &&
+					Controller.DataPlayer.Instance.MyCurrentCommand.MyState != Controller.PlayerState.Stopped)
 					myPlayTrackBar.Invalidate();
 			}
 		}

@@ -93,7 +93,7 @@ namespace RalnoVan.View
         // An empty saved description falls back to the resource default.
         if (text == string.Empty)
         {
-          text = Resources.WaterfallViewDefaultDescription;
+          text = Properties.Resources.WaterfallViewDefaultDescription;
         }
         return text;
       }
@@ -107,7 +107,7 @@ namespace RalnoVan.View
 
     public override string DefaultReportText
     {
-      get { return Resources.WaterfallViewDefaultDescription; }
+      get { return Properties.Resources.WaterfallViewDefaultDescription; }
     }
 
     public override string DisplayedName
