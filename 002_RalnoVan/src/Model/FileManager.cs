@@ -291,9 +291,7 @@ namespace RalnoVan.Model {
                 long stepSize = (long)row["StepFrequencyKhz"];
                 long ID = (long)row["ID"];
                 float minMhz = minHz / 1000.0f;
-                // The end value is used as a step multiplier here. Example: start 2400000, step 3,
-                // end 500: (2400000 + 2*500/1000) / 1000 = 2400.001, shown as 2400.
-                float maxMhz_actual = (minHz + (stepSize - 1) * maxHz_rounded_step_size / 1000.0f) / 1000.0f;
+                float maxMhz_actual = maxHz_rounded_step_size / 1000.0f;
 
                 string value = (int)minMhz + " - " + (int)(maxMhz_actual) + "MHz @ " + initTimestamp.ToShortTimeString();
                 // IDs are primary keys, so Add never sees a duplicate.
