@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Windows.Forms;
 using RalnoVan;
 using RalnoVan.Controller;
@@ -16,7 +17,9 @@ namespace ChanUltraLight
         private readonly ToolStripMenuItem _recentFilesMenu = new ToolStripMenuItem("Recent files");
         private readonly Panel _mainPanel = new Panel { Dock = DockStyle.Fill };
         private readonly SessionNavigatorUnit _navigator = new SessionNavigatorUnit { Dock = DockStyle.Top };
+        private readonly ToolStripMenuItem _deviceMenu = new ToolStripMenuItem("Device");
         private PlaybackUnit _playbackUnit;
+        private Collection<ISweepSettings> _deviceConfigs = new Collection<ISweepSettings>();
 
         public MainForm()
         {
@@ -32,7 +35,7 @@ namespace ChanUltraLight
             file.DropDownOpening += (s, e) => PopulateRecentFiles();
             var help = new ToolStripMenuItem("Help");
             help.DropDownItems.Add("Check for updates", null, (s, e) => MainFormUtilities.CheckForUpdate(true, Close));
-            _menu.Items.AddRange(new ToolStripItem[] { file, help });
+            _menu.Items.AddRange(new ToolStripItem[] { file, _deviceMenu, help });
 
             // The first DataPlayer access happens here, while no device is active.
             DataPlayer player = DataPlayer.Instance;
@@ -47,6 +50,32 @@ namespace ChanUltraLight
             Controls.Add(_menu);
             MainMenuStrip = _menu;
             PopulateRecentFiles();
+            ConnectDevice();
+        }
+
+        /// <summary>
+        /// With an analyser the views run live and the Device menu offers the presets it can apply.
+        /// </summary>
+        private void ConnectDevice()
+        {
+            _deviceMenu.Enabled = DeviceManager.Instance.Connect(new FilterChanLite());
+            if (!_deviceMenu.Enabled)
+                return;
+            _deviceConfigs = MainFormUtilities.FilterDeviceConfigs(DeviceManager.Instance.MyActiveDevice);
+            foreach (ISweepSettings config in _deviceConfigs)
+                _deviceMenu.DropDownItems.Add(config.MyName, null, (s, e) => ApplyConfig(((ToolStripItem)s).Text));
+            _navigator.DeviceMode();
+            DataPlayer.Instance.MyDataWindow.Initialize();
+            DataPlayer.Instance.PlayToCurrent();
+        }
+
+        private void ApplyConfig(string name)
+        {
+            ISweepSettings config = MainFormUtilities.GetConfigByName(name, _deviceConfigs, new Collection<ISweepSettings>());
+            DataPlayer.Instance.Pause();
+            DeviceManager.Instance.ChangeSettings(config);
+            DataPlayer.Instance.MyDataWindow.Initialize();
+            DataPlayer.Instance.PlayToCurrent();
         }
 
         protected override void OnShown(EventArgs e)
@@ -59,6 +88,7 @@ namespace ChanUltraLight
         {
             _playbackUnit.DisconnectEvents();
             DataPlayer.Instance.Dispose();
+            DeviceManager.Instance.Disconnect();
             IncomingSweepCollection.Instance.FullClear();
             IncomingNetworkDataCollection.Instance.FullClear();
             Properties.Settings.Default.Save();

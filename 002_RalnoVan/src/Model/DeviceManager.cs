@@ -1,7 +1,11 @@
+using System;
+using RalnoVan.Model.Devices;
+
 namespace RalnoVan.Model
 {
     /// <summary>
-    /// Keeps the analyser that is open; MyActiveDevice is null while recordings are played.
+    /// Finds and opens the analyser and routes its sweeps into the incoming collection;
+    /// MyActiveDevice is null while recordings are played.
     /// </summary>
     public sealed class DeviceManager
     {
@@ -18,10 +22,51 @@ namespace RalnoVan.Model
 
         public Device MyActiveDevice { get; private set; }
 
+        /// <summary>
+        /// Opens the first device the filter accepts; false when there is none or it fails to open.
+        /// </summary>
+        public bool Connect(IDeviceFilter filter)
+        {
+            try
+            {
+                string[] paths = UsbDevice.GetDevicePaths(filter);
+                if (paths.Length == 0)
+                    return false;
+                var device = new WiSpy24X(paths[0]);
+                device.SweepReadEvent += (s, e) => IncomingSweepCollection.Instance.Add(e.Data);
+                IncomingSweepCollection.Instance.Start(device.MySweepSettings, HardwareVersion.Chan33);
+                device.Open();
+                MyActiveDevice = device;
+                return true;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("No analyser: " + e.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The device takes new settings when it is opened again; its sweeps then start a new
+        /// settings set.
+        /// </summary>
         public void ChangeSettings(ISweepSettings settings)
         {
-            if (MyActiveDevice != null)
-                MyActiveDevice.MySweepSettings = settings;
+            var device = MyActiveDevice as UsbDevice;
+            if (device == null)
+                return;
+            device.Close();
+            device.MySweepSettings = settings;
+            IncomingSweepCollection.Instance.Start(settings, HardwareVersion.Chan33);
+            device.Open();
+        }
+
+        public void Disconnect()
+        {
+            var device = MyActiveDevice as UsbDevice;
+            MyActiveDevice = null;
+            if (device != null)
+                device.Close();
         }
     }
 }

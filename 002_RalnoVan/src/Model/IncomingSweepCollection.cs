@@ -12,6 +12,8 @@ namespace RalnoVan.Model
     public sealed class IncomingSweepCollection
     {
         private static readonly IncomingSweepCollection _instance = new IncomingSweepCollection();
+        private DatabaseConnection _liveConnection;
+        private long _liveSettingsId;
 
         private IncomingSweepCollection()
         {
@@ -74,12 +76,46 @@ namespace RalnoVan.Model
             RaiseIncomingData(sweeps);
         }
 
+        /// <summary>
+        /// Starts a live settings set: a SweepSettings row in the default database, to which the
+        /// sweeps handed to Add are written.
+        /// </summary>
+        public void Start(ISweepSettings settings, HardwareVersion hardwareVersion)
+        {
+            lock (MySweepData)
+            {
+                if (_liveConnection == null)
+                    _liveConnection = new DatabaseConnection(FileManager.Instance.DefaultDatabase);
+                long unixSeconds = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+                _liveConnection.RunSqlCommand(new StringBuilder("INSERT INTO SweepSettings (Timestamp, StartFrequencyKHz, EndFrequencyKHz, StepFrequencyKHz, ReadingsPerSweep, DeviceID) VALUES (@p0, @p1, @p2, @p3, @p4, @p5); SELECT last_insert_rowid() AS ID;"),
+                    unixSeconds, (long)Math.Round(settings.MyStartFrequencyHz / 1000f), (long)Math.Round(settings.MyStopFrequencyHz / 1000f),
+                    (long)Math.Round(settings.MyStepSizeHz / 1000f), (long)settings.MyReadingsPerSweep, (long)hardwareVersion);
+                _liveSettingsId = (long)_liveConnection.MyDataTable.Rows[0]["ID"];
+                MySweepData.Clear();
+                MyDeviceModel = new DeviceModel(settings.MyStartFrequencyHz / 1e6f, settings.MyStopFrequencyHz / 1e6f, (int)settings.MyReadingsPerSweep, hardwareVersion);
+                IsInitialized = true;
+            }
+        }
+
+        public void Add(SweepData sweep)
+        {
+            lock (MySweepData)
+            {
+                MySweepData.Add(sweep);
+                _liveConnection.RunSqlCommand(new StringBuilder("INSERT INTO SweepAmpRowData (SweepSettingsID, SerializedData) VALUES (@p0, @p1);"), _liveSettingsId, sweep.Serialize());
+            }
+            RaiseIncomingData(new List<SweepData> { sweep });
+        }
+
         public void FullClear()
         {
             lock (MySweepData)
             {
                 MySweepData.Clear();
                 IsInitialized = false;
+                if (_liveConnection != null)
+                    _liveConnection.Dispose();
+                _liveConnection = null;
             }
         }
 
