@@ -72,7 +72,7 @@ namespace RalnoVan.Tests
         [Fact]
         public void TheRunningVersionOrAnUnreachableDocumentOffersNothing()
         {
-            string running = (System.Reflection.Assembly.GetEntryAssembly() ?? typeof(VersionInfo).Assembly).GetName().Version.ToString();
+            string running = typeof(VersionInfo).Assembly.GetName().Version.ToString();
             using (Serve("RalnoVan WiFiView|" + running + "|x"))
                 Assert.False(VersionInfo.CheckForAvailableUpdate("RalnoVan WiFiView", "", true));
             RalnoVan.Properties.Settings.Default.VersionUrl = "http://127.0.0.1:1/version.txt";

@@ -38,7 +38,7 @@ namespace RalnoVan.Versioning
                     if (parts.Length != 3 || parts[0] != applicationName)
                         continue;
                     Version latest = new Version(parts[1]);
-                    Version running = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version;
+                    Version running = Assembly.GetExecutingAssembly().GetName().Version;
                     LatestVersion = parts[1];
                     DownloadUrl = parts[2];
                     if (!userInitiated && parts[1] == ignoreVersion)
