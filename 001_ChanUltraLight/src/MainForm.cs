@@ -18,6 +18,7 @@ namespace ChanUltraLight
         private readonly Panel _mainPanel = new Panel { Dock = DockStyle.Fill };
         private readonly SessionNavigatorUnit _navigator = new SessionNavigatorUnit { Dock = DockStyle.Top };
         private readonly ToolStripMenuItem _deviceMenu = new ToolStripMenuItem("Device");
+        private readonly NetworkInterfaceSelectorToolstrip _networkSelector = new NetworkInterfaceSelectorToolstrip { Dock = DockStyle.Top };
         private PlaybackUnit _playbackUnit;
         private Collection<ISweepSettings> _deviceConfigs = new Collection<ISweepSettings>();
 
@@ -37,6 +38,9 @@ namespace ChanUltraLight
             help.DropDownItems.Add("Check for updates", null, (s, e) => MainFormUtilities.CheckForUpdate(true, Close));
             _menu.Items.AddRange(new ToolStripItem[] { file, _deviceMenu, help });
 
+            Growler.Instance.MyAppName = Text;
+            Growler.Instance.Initialize();
+
             // The first DataPlayer access happens here, while no device is active.
             DataPlayer player = DataPlayer.Instance;
             WorkingScreenController.MyDefaultPanel = _mainPanel;
@@ -46,11 +50,15 @@ namespace ChanUltraLight
 
             Controls.Add(_mainPanel);
             Controls.Add(_navigator);
+            Controls.Add(_networkSelector);
             Controls.Add(_playbackUnit);
             Controls.Add(_menu);
             MainMenuStrip = _menu;
             PopulateRecentFiles();
             ConnectDevice();
+            // The controller hands scan results to the selector, so it is set before the scan starts.
+            NetworkController.Instance.MyNetworkInterfaceSelectorToolstrip = _networkSelector;
+            _networkSelector.Initialize();
         }
 
         /// <summary>
@@ -89,6 +97,9 @@ namespace ChanUltraLight
             _playbackUnit.DisconnectEvents();
             DataPlayer.Instance.Dispose();
             DeviceManager.Instance.Disconnect();
+            _networkSelector.Dispose();
+            NetworkController.Instance.Dispose();
+            Growler.Instance.Dispose();
             IncomingSweepCollection.Instance.FullClear();
             IncomingNetworkDataCollection.Instance.FullClear();
             Properties.Settings.Default.Save();
