@@ -9,7 +9,6 @@ using System.IO.Ports;
 using Ionic.Zip;
 using System.Xml.Serialization;
 using System.Data.SQLite;
-using ManagedWifi;
 using System.Data.SqlClient;
 using Growl.Connector;
 using RalnoVan.Model;

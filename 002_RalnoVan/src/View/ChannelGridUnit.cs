@@ -305,7 +305,7 @@ namespace RalnoVan.View
 		private void LoadChannelSetting()
 		{
 			string channelGridContext = Properties.Settings.Default.ChannelGridContext;
-			if (channelGridContext.Equals("ZigBee"))
+			if (channelGridContext.Equals("Zigbee"))
 				this.MyChannelGridView.ChannelType = ChannelTypes.Zigbee;
 			if (channelGridContext.Equals("Network"))
 				this.MyChannelGridView.ChannelType = ChannelTypes.Network;

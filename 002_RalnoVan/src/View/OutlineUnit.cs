@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using RalnoVan.Controller;
 using RalnoVan.Model;
-using RalnoVan.Model.Csi;
 using RalnoVan.Properties;
 
 using static RalnoVan.ApplicationText;

@@ -8,7 +8,6 @@ using System.Drawing;
 using RalnoVan.Model.WiFi;
 using RalnoVan.Properties;
 using System.ComponentModel.Design;
-using RalnoVan.Model.Serialization;
 
 namespace RalnoVan.View
 {
