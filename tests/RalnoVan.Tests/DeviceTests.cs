@@ -81,7 +81,8 @@ namespace RalnoVan.Tests
                 Assert.Contains(seen, s => s[0] == 90 && s[332] == 90);
                 DeviceManager.Instance.ChangeSettings(MainFormUtilities.GetConfigByName(" 802.11b/g, 22MHz Wide Channels, 2.4G-Ch_6",
                     MainFormUtilities.FilterDeviceConfigs(DeviceManager.Instance.MyActiveDevice), new Collection<ISweepSettings>()));
-                Thread.Sleep(800);
+                for (int i = 0; i < 30 && IncomingSweepCollection.Instance.MySweepData.Count == 0; i++)
+                    Thread.Sleep(100);
                 Assert.Equal(2425f, IncomingSweepCollection.Instance.MyDeviceModel.MyMinFrequencyMhz);
                 Assert.Equal(100, IncomingSweepCollection.Instance.MySweepData.Last().Count);
             }
