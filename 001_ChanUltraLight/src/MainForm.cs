@@ -19,7 +19,11 @@ namespace ChanUltraLight
         private readonly SessionNavigatorUnit _navigator = new SessionNavigatorUnit { Dock = DockStyle.Top };
         private readonly ToolStripMenuItem _deviceMenu = new ToolStripMenuItem("Device");
         private readonly NetworkInterfaceSelectorToolstrip _networkSelector = new NetworkInterfaceSelectorToolstrip { Dock = DockStyle.Top };
+        private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Fill };
+        private readonly ToolStrip _viewTools = new ToolStrip { Dock = DockStyle.Top };
         private PlaybackUnit _playbackUnit;
+        private PlaybackWaterfallUnit _playbackWaterfall;
+        private ViewCollection _views;
         private Collection<ISweepSettings> _deviceConfigs = new Collection<ISweepSettings>();
 
         public MainForm()
@@ -48,6 +52,8 @@ namespace ChanUltraLight
             _playbackUnit.ConnectEvents();
             _navigator.SelectionChangedEvent += (s, e) => LoadSettings(_navigator.CurrentSettingsIndex);
 
+            _mainPanel.Controls.Add(_tabs);
+            _mainPanel.Controls.Add(_viewTools);
             Controls.Add(_mainPanel);
             Controls.Add(_navigator);
             Controls.Add(_networkSelector);
@@ -55,10 +61,82 @@ namespace ChanUltraLight
             Controls.Add(_menu);
             MainMenuStrip = _menu;
             PopulateRecentFiles();
-            ConnectDevice();
             // The controller hands scan results to the selector, so it is set before the scan starts.
             NetworkController.Instance.MyNetworkInterfaceSelectorToolstrip = _networkSelector;
             _networkSelector.Initialize();
+
+            _views = new ViewCollection();
+            _views.ViewCollectionChangedEvent += (s, e) => BuildTabs();
+            _networkSelector.NetworkScanStartEvent += _views.NetworkInterfaceSelectorToolstrip_NetworkScanStartEvent;
+            _networkSelector.NetworkScanStopEvent += _views.NetworkInterfaceSelectorToolstrip_NetworkScanStopEvent;
+            if (NetworkController.Instance.MyIsInitialized)
+                _views.ConstructNetworkControllerDependentUnits();
+            DataPlayer.Instance.MyDataWindow.TimeSpanAlteredEvent += (s, e) => { if (_views.MyChannelGridUnit != null) _views.MyChannelGridUnit.RebuildModel(e); };
+            if (_views.MyHtmlUnit != null)
+                _views.MyHtmlUnit.RecordingLinkClicked += (s, e) => OpenRecording(e.Path);
+            BuildTabs();
+            ConnectDevice();
+        }
+
+        /// <summary>
+        /// One tab per view of the collection, the fixed panels (AddToCollection false) among them;
+        /// the outline's buttons go on the view tool strip.
+        /// </summary>
+        private void BuildTabs()
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new MethodInvoker(BuildTabs));
+                return;
+            }
+            _tabs.TabPages.Clear();
+            foreach (ChanalyzerBaseView view in _views)
+            {
+                var page = new TabPage(view.DisplayedName);
+                view.Dock = DockStyle.Fill;
+                page.Controls.Add(view);
+                _tabs.TabPages.Add(page);
+            }
+            _viewTools.Items.Clear();
+            if (_views.MyOutlineUnit != null)
+                _viewTools.Items.AddRange(_views.MyOutlineUnit.MyMenuItems);
+        }
+
+        /// <summary>
+        /// Builds the spectrum controller for the sweeps now in the incoming collection, with the
+        /// player paused meanwhile.
+        /// </summary>
+        private void StartSpectrumViews()
+        {
+            DataPlayer.Instance.Pause();
+            if (_playbackWaterfall != null)
+                _playbackWaterfall.MyWiSpyController = null;
+            var controller = new WiSpyController();
+            _views.MyWispyController = controller;
+            _views.MyOverviewUnit.XAxisLabelChangedEvent += (s, e) => SwitchXAxisStyle((string)s);
+            _views.MyOverviewUnit.DeviceFinderChangedEvent += (s, e) => ShowView(_views.MyDeviceFinderUnit);
+            if (_playbackWaterfall == null)
+            {
+                _playbackWaterfall = new PlaybackWaterfallUnit(controller) { Dock = DockStyle.Bottom, Height = 140 };
+                _mainPanel.Controls.Add(_playbackWaterfall);
+            }
+            else
+                _playbackWaterfall.MyWiSpyController = controller;
+        }
+
+        private void SwitchXAxisStyle(string menuText)
+        {
+            XAxisStylesEnum style = menuText == "Wi-Fi Channels" ? XAxisStylesEnum.Network :
+                                    menuText == "ZigBee Channels" ? XAxisStylesEnum.Zigbee : XAxisStylesEnum.Frequency;
+            foreach (ChanalyzerBaseView view in _views)
+                view.SwitchXAxisStyle(style);
+        }
+
+        private void ShowView(ChanalyzerBaseView view)
+        {
+            foreach (TabPage page in _tabs.TabPages)
+                if (page.Controls.Contains(view))
+                    _tabs.SelectedTab = page;
         }
 
         /// <summary>
@@ -74,6 +152,7 @@ namespace ChanUltraLight
                 _deviceMenu.DropDownItems.Add(config.MyName, null, (s, e) => ApplyConfig(((ToolStripItem)s).Text));
             _navigator.DeviceMode();
             DataPlayer.Instance.MyDataWindow.Initialize();
+            StartSpectrumViews();
             DataPlayer.Instance.PlayToCurrent();
         }
 
@@ -83,6 +162,7 @@ namespace ChanUltraLight
             DataPlayer.Instance.Pause();
             DeviceManager.Instance.ChangeSettings(config);
             DataPlayer.Instance.MyDataWindow.Initialize();
+            StartSpectrumViews();
             DataPlayer.Instance.PlayToCurrent();
         }
 
@@ -95,6 +175,10 @@ namespace ChanUltraLight
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             _playbackUnit.DisconnectEvents();
+            if (_playbackWaterfall != null)
+                _playbackWaterfall.MyWiSpyController = null;
+            _views.MyWispyController = null;
+            _views.Dispose();
             DataPlayer.Instance.Dispose();
             DeviceManager.Instance.Disconnect();
             _networkSelector.Dispose();
@@ -140,6 +224,9 @@ namespace ChanUltraLight
             Properties.Settings.Default.RecentFiles = recent;
             PopulateRecentFiles();
 
+            // A recording is played in file mode, so a live analyser is closed first.
+            DeviceManager.Instance.Disconnect();
+            _deviceMenu.Enabled = false;
             FileManager.Instance.LoadedDatabaseFile = path;
             _navigator.RecordingMode();
             _navigator.Bind(args.SettingsDict);
@@ -156,6 +243,7 @@ namespace ChanUltraLight
                 IncomingSweepCollection.Instance.Load(settingsId);
                 IncomingNetworkDataCollection.Instance.Load();
                 DataPlayer.Instance.MyDataWindow.Initialize();
+                StartSpectrumViews();
                 DataPlayer.Instance.PlayFile();
             }
             finally
