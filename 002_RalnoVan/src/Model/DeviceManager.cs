@@ -56,6 +56,9 @@ namespace RalnoVan.Model
             if (device == null)
                 return;
             device.Close();
+            // The read still posted on the closed stream completes on a pool thread; its
+            // completion signals close, so the device is reopened only after it has come.
+            System.Threading.Thread.Sleep(500);
             device.MySweepSettings = settings;
             IncomingSweepCollection.Instance.Start(settings, HardwareVersion.Chan33);
             device.Open();
