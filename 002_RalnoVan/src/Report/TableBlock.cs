@@ -87,6 +87,7 @@ namespace RalnoVan.Report
         private void UpdateInfoCallback(bool b)
         {
             this.MyTitle = MyPropertiesEditForm.MyTitle;
+            this.MyHtmlDescription = MyPropertiesEditForm.MyHtmlDescription;
             this.MyReportBuilderView.HandleAutoRefresh();
         }
 
