@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using RalnoVan;
 using RalnoVan.Controller;
 using RalnoVan.Model;
+using RalnoVan.Report;
 using RalnoVan.View;
 
 namespace ChanUltraLight
@@ -40,7 +41,10 @@ namespace ChanUltraLight
             file.DropDownOpening += (s, e) => PopulateRecentFiles();
             var help = new ToolStripMenuItem("Help");
             help.DropDownItems.Add("Check for updates", null, (s, e) => MainFormUtilities.CheckForUpdate(true, Close));
-            _menu.Items.AddRange(new ToolStripItem[] { file, _deviceMenu, help });
+            help.DropDownItems.Add("Register...", null, (s, e) => new Registration(ApplicationProperties.ApplicationName).ShowDialog(this));
+            var report = new ToolStripMenuItem("Report");
+            report.DropDownItems.Add("Report builder...", null, (s, e) => new ReportBuilderView(_views).Show(this));
+            _menu.Items.AddRange(new ToolStripItem[] { file, _deviceMenu, report, help });
 
             Growler.Instance.MyAppName = Text;
             Growler.Instance.Initialize();
