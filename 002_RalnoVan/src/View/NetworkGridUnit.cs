@@ -441,8 +441,9 @@ namespace RalnoVan.View
             }
             else
             {
-                // Only Checked or Unchecked can be reached from here; Indeterminate is not.
-                MyHeaderCheckBox.Checked = b;
+                // Only Checked or Unchecked can be reached from here; Indeterminate is not. The
+                // state is set, not Checked, since Mono raises CheckStateChanged only for that.
+                MyHeaderCheckBox.CheckState = b ? CheckState.Checked : CheckState.Unchecked;
             }
         }
 
