@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Specialized;
-using System.Net;
-using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using ChanUltraLight;
 using RalnoVan.Versioning;
@@ -80,30 +77,14 @@ namespace RalnoVan.Tests
         }
 
         /// <summary>
-        /// Serves the version document on a free local port and points the setting at it.
+        /// Serves the version document on a local port and points the setting at it.
         /// </summary>
         static IDisposable Serve(string document)
         {
-            var listener = new HttpListener();
-            int port = new Random().Next(20000, 40000);
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var context = listener.GetContext();
-                        byte[] body = Encoding.UTF8.GetBytes(document);
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
-            RalnoVan.Properties.Settings.Default.VersionUrl = "http://127.0.0.1:" + port + "/version.txt";
-            return listener;
+            string url;
+            var server = LocalServer.Start(document, out url);
+            RalnoVan.Properties.Settings.Default.VersionUrl = url;
+            return server;
         }
     }
 }
