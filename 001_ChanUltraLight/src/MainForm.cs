@@ -25,6 +25,8 @@ namespace ChanUltraLight
         private PlaybackUnit _playbackUnit;
         private PlaybackWaterfallUnit _playbackWaterfall;
         private ViewCollection _views;
+        private string _selectedTab;
+        private bool _rebuildingTabs;
         private Collection<ISweepSettings> _deviceConfigs = new Collection<ISweepSettings>();
 
         public MainForm()
@@ -56,6 +58,8 @@ namespace ChanUltraLight
             _playbackUnit.ConnectEvents();
             _navigator.SelectionChangedEvent += (s, e) => LoadSettings(_navigator.CurrentSettingsIndex);
 
+            // The tab the user chose is chosen again when the tabs are rebuilt.
+            _tabs.SelectedIndexChanged += (s, e) => { if (!_rebuildingTabs && _tabs.SelectedTab != null) _selectedTab = _tabs.SelectedTab.Text; };
             _mainPanel.Controls.Add(_tabs);
             _mainPanel.Controls.Add(_viewTools);
             Controls.Add(_mainPanel);
@@ -93,6 +97,7 @@ namespace ChanUltraLight
                 BeginInvoke(new MethodInvoker(BuildTabs));
                 return;
             }
+            _rebuildingTabs = true;
             _tabs.TabPages.Clear();
             foreach (ChanalyzerBaseView view in _views)
             {
@@ -100,7 +105,10 @@ namespace ChanUltraLight
                 view.Dock = DockStyle.Fill;
                 page.Controls.Add(view);
                 _tabs.TabPages.Add(page);
+                if (page.Text == _selectedTab)
+                    _tabs.SelectedTab = page;
             }
+            _rebuildingTabs = false;
             _viewTools.Items.Clear();
             if (_views.MyOutlineUnit != null)
                 _viewTools.Items.AddRange(_views.MyOutlineUnit.MyMenuItems);
