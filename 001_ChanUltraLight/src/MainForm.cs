@@ -243,6 +243,8 @@ namespace ChanUltraLight
             _navigator.RecordingMode();
             _navigator.Bind(args.SettingsDict);
             _navigator.SelectByKey(args.StartSettingID);
+            // The recording's networks do not depend on the settings set, so they are read once.
+            IncomingNetworkDataCollection.Instance.Load();
             LoadSettings(args.StartSettingID);
         }
 
@@ -253,7 +255,6 @@ namespace ChanUltraLight
             {
                 DataPlayer.Instance.Pause();
                 IncomingSweepCollection.Instance.Load(settingsId);
-                IncomingNetworkDataCollection.Instance.Load();
                 DataPlayer.Instance.MyDataWindow.Initialize();
                 StartSpectrumViews();
                 DataPlayer.Instance.PlayFile();

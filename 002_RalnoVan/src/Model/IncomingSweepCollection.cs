@@ -125,14 +125,17 @@ namespace RalnoVan.Model
         /// </summary>
         public int MhzToFreqPt(float mhz)
         {
-            float step = (MyDeviceModel.MyMaxFrequencyMhz - MyDeviceModel.MyMinFrequencyMhz) / (MyDeviceModel.MyReadingsPerSweep - 1);
-            return (int)Math.Round((mhz - MyDeviceModel.MyMinFrequencyMhz) / step);
+            return (int)Math.Round((mhz - MyDeviceModel.MyMinFrequencyMhz) / StepMhz);
         }
 
         public float FreqPtToMhz(int freqPt)
         {
-            float step = (MyDeviceModel.MyMaxFrequencyMhz - MyDeviceModel.MyMinFrequencyMhz) / (MyDeviceModel.MyReadingsPerSweep - 1);
-            return MyDeviceModel.MyMinFrequencyMhz + freqPt * step;
+            return MyDeviceModel.MyMinFrequencyMhz + freqPt * StepMhz;
+        }
+
+        private float StepMhz
+        {
+            get { return (MyDeviceModel.MyMaxFrequencyMhz - MyDeviceModel.MyMinFrequencyMhz) / (MyDeviceModel.MyReadingsPerSweep - 1); }
         }
 
         private void RaiseIncomingData(List<SweepData> sweeps)
