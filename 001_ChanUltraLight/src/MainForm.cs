@@ -79,7 +79,7 @@ namespace ChanUltraLight
             _networkSelector.NetworkScanStopEvent += _views.NetworkInterfaceSelectorToolstrip_NetworkScanStopEvent;
             if (NetworkController.Instance.MyIsInitialized)
                 _views.ConstructNetworkControllerDependentUnits();
-            DataPlayer.Instance.MyDataWindow.TimeSpanAlteredEvent += (s, e) => { if (_views.MyChannelGridUnit != null) _views.MyChannelGridUnit.RebuildModel(e); };
+            DataPlayer.Instance.MyDataWindow.TimeSpanAlteredEvent += DataWindow_TimeSpanAlteredEvent;
             if (_views.MyHtmlUnit != null)
                 _views.MyHtmlUnit.RecordingLinkClicked += (s, e) => OpenRecording(e.Path);
             BuildTabs();
@@ -98,6 +98,9 @@ namespace ChanUltraLight
                 return;
             }
             _rebuildingTabs = true;
+            // Mono's tab control fails when the page that holds the focus is removed, as after a
+            // chart's Zoom, so the tab control takes the focus first.
+            _tabs.Focus();
             _tabs.TabPages.Clear();
             foreach (ChanalyzerBaseView view in _views)
             {
@@ -114,6 +117,12 @@ namespace ChanUltraLight
                 _viewTools.Items.AddRange(_views.MyOutlineUnit.MyMenuItems);
         }
 
+        private void DataWindow_TimeSpanAlteredEvent(object sender, TimeSpanAlteredEventArgs e)
+        {
+            if (_views.MyChannelGridUnit != null)
+                _views.MyChannelGridUnit.RebuildModel(e);
+        }
+
         /// <summary>
         /// Builds the spectrum controller for the sweeps now in the incoming collection, with the
         /// player paused meanwhile.
@@ -121,8 +130,7 @@ namespace ChanUltraLight
         private void StartSpectrumViews()
         {
             DataPlayer.Instance.Pause();
-            if (_playbackWaterfall != null)
-                _playbackWaterfall.MyWiSpyController = null;
+            ReleaseSpectrumViews();
             var controller = new WiSpyController();
             _views.MyWispyController = controller;
             _views.MyOverviewUnit.XAxisLabelChangedEvent += (s, e) => SwitchXAxisStyle((string)s);
@@ -134,6 +142,17 @@ namespace ChanUltraLight
             }
             else
                 _playbackWaterfall.MyWiSpyController = controller;
+        }
+
+        /// <summary>
+        /// The previous controller and the playback waterfall's hold on it are let go, so no sweeps
+        /// loaded after this reach them.
+        /// </summary>
+        private void ReleaseSpectrumViews()
+        {
+            if (_playbackWaterfall != null)
+                _playbackWaterfall.MyWiSpyController = null;
+            _views.MyWispyController = null;
         }
 
         private void SwitchXAxisStyle(string menuText)
@@ -163,16 +182,22 @@ namespace ChanUltraLight
             foreach (ISweepSettings config in _deviceConfigs)
                 _deviceMenu.DropDownItems.Add(config.MyName, null, (s, e) => ApplyConfig(((ToolStripItem)s).Text));
             _navigator.DeviceMode();
-            DataPlayer.Instance.MyDataWindow.Initialize();
-            StartSpectrumViews();
-            DataPlayer.Instance.PlayToCurrent();
+            DeviceManager.Instance.SettingsChangedEvent += DeviceManager_SettingsChangedEvent;
+            DeviceManager_SettingsChangedEvent(this, EventArgs.Empty);
         }
 
         private void ApplyConfig(string name)
         {
-            ISweepSettings config = MainFormUtilities.GetConfigByName(name, _deviceConfigs, new Collection<ISweepSettings>());
+            DeviceManager.Instance.ChangeSettings(MainFormUtilities.GetConfigByName(name, _deviceConfigs, new Collection<ISweepSettings>()));
+        }
+
+        /// <summary>
+        /// Every settings change of the analyser, from the Device menu or a chart's Zoom, rebuilds
+        /// the data window and the views for the new settings set.
+        /// </summary>
+        private void DeviceManager_SettingsChangedEvent(object sender, EventArgs e)
+        {
             DataPlayer.Instance.Pause();
-            DeviceManager.Instance.ChangeSettings(config);
             DataPlayer.Instance.MyDataWindow.Initialize();
             StartSpectrumViews();
             DataPlayer.Instance.PlayToCurrent();
@@ -186,13 +211,10 @@ namespace ChanUltraLight
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
-            _playbackUnit.DisconnectEvents();
-            if (_playbackWaterfall != null)
-                _playbackWaterfall.MyWiSpyController = null;
-            _views.MyWispyController = null;
-            _views.Dispose();
+            // The player stops first, so no handler it runs reaches a view disposed below.
             DataPlayer.Instance.Dispose();
-            DeviceManager.Instance.Disconnect();
+            Unjoin();
+            _views.Dispose();
             _networkSelector.Dispose();
             NetworkController.Instance.Dispose();
             Growler.Instance.Dispose();
@@ -201,6 +223,19 @@ namespace ChanUltraLight
             Properties.Settings.Default.Save();
             RalnoVan.Properties.Settings.Default.Save();
             base.OnFormClosed(e);
+        }
+
+        /// <summary>
+        /// Undoes the window's joins to the player and the analyser: its handlers, the live
+        /// analyser and the spectrum controller.
+        /// </summary>
+        internal void Unjoin()
+        {
+            DataPlayer.Instance.MyDataWindow.TimeSpanAlteredEvent -= DataWindow_TimeSpanAlteredEvent;
+            DeviceManager.Instance.SettingsChangedEvent -= DeviceManager_SettingsChangedEvent;
+            DeviceManager.Instance.Disconnect();
+            _playbackUnit.DisconnectEvents();
+            ReleaseSpectrumViews();
         }
 
         private void PopulateRecentFiles()
@@ -241,6 +276,8 @@ namespace ChanUltraLight
             _deviceMenu.Enabled = false;
             FileManager.Instance.LoadedDatabaseFile = path;
             _navigator.RecordingMode();
+            // The first settings set is loaded below, so binding and selecting it raise no load.
+            _navigator.CurrentSettingsIndex = args.StartSettingID;
             _navigator.Bind(args.SettingsDict);
             _navigator.SelectByKey(args.StartSettingID);
             // The recording's networks do not depend on the settings set, so they are read once.
@@ -254,6 +291,7 @@ namespace ChanUltraLight
             try
             {
                 DataPlayer.Instance.Pause();
+                ReleaseSpectrumViews();
                 IncomingSweepCollection.Instance.Load(settingsId);
                 DataPlayer.Instance.MyDataWindow.Initialize();
                 StartSpectrumViews();

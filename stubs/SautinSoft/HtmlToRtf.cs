@@ -1,6 +1,6 @@
 // Stand-in for SautinSoft's HtmlToRtf component: a small HTML-to-RTF converter covering text,
-// paragraphs, line breaks, headings, bold/italic, table rows and a footer. It keeps the serial
-// it is given, checks nothing and makes no key.
+// paragraphs, line breaks, headings, bold/italic, table rows, PNG images and a footer. It keeps
+// the serial it is given, checks nothing and makes no key.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +19,8 @@ namespace SautinSoft
             @"<(/?)([a-zA-Z][a-zA-Z0-9]*)\b[^>]*>|[^<]+|<", RegexOptions.Singleline);
 
         private static readonly Regex Whitespace = new Regex(@"[ \t\r\n\f]+");
+
+        private static readonly Regex Source = new Regex(@"\ssrc\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))", RegexOptions.IgnoreCase);
 
         private static readonly Regex Entity = new Regex(@"&(#[0-9]+|#[xX][0-9a-fA-F]+|[a-zA-Z]+);");
 
@@ -94,7 +96,7 @@ namespace SautinSoft
             }
             try
             {
-                File.WriteAllText(rtfFile, Convert(html), System.Text.Encoding.ASCII);
+                File.WriteAllText(rtfFile, Convert(html, Path.GetDirectoryName(Path.GetFullPath(htmlFile))), System.Text.Encoding.ASCII);
             }
             catch (Exception)
             {
@@ -126,7 +128,7 @@ namespace SautinSoft
             }
         }
 
-        private string Convert(string html)
+        private string Convert(string html, string htmlDirectory)
         {
             var body = new RtfBody();
             foreach (Match m in Token.Matches(Noise.Replace(html, " ")))
@@ -168,6 +170,10 @@ namespace SautinSoft
                         body.Bold = Math.Max(0, body.Bold + delta);
                     }
                 }
+                else if (tag == "img" && !close)
+                {
+                    body.Picture(Picture(m.Value, htmlDirectory));
+                }
                 else if (tag == "b" || tag == "strong")
                 {
                     body.Bold = Math.Max(0, body.Bold + delta);
@@ -194,6 +200,41 @@ namespace SautinSoft
             }
             rtf.Append(@"\pard\plain\sa120\f0\fs24 ").Append(body.Output).Append("}\n");
             return rtf.ToString();
+        }
+
+        // The PNG an <img> names, its path relative to the HTML file, as an RTF picture of its own
+        // size; nothing when the file can't be read as a PNG.
+        private static string Picture(string tag, string htmlDirectory)
+        {
+            Match source = Source.Match(tag);
+            if (!source.Success)
+            {
+                return string.Empty;
+            }
+            string name = Uri.UnescapeDataString(Decode(source.Groups[1].Value + source.Groups[2].Value + source.Groups[3].Value));
+            byte[] png;
+            try
+            {
+                png = File.ReadAllBytes(Path.Combine(htmlDirectory, name));
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
+            if (png.Length < 24 || png[1] != 'P' || png[2] != 'N' || png[3] != 'G')
+            {
+                return string.Empty;
+            }
+            // The IHDR chunk holds the width and height in pixels, big-endian, at bytes 16 and 20.
+            int width = png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19];
+            int height = png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23];
+            var pict = new StringBuilder();
+            pict.AppendFormat(@"{{\pict\pngblip\picw{0}\pich{1}\picwgoal{2}\pichgoal{3} ", width, height, width * 15, height * 15);
+            foreach (byte b in png)
+            {
+                pict.Append(b.ToString("x2"));
+            }
+            return pict.Append('}').ToString();
         }
 
         private static string Decode(string text)
@@ -277,6 +318,18 @@ namespace SautinSoft
                 Output.Append(@"\line ");
                 _paraOpen = true;
                 _lineEmpty = true;
+                _pendingSpace = false;
+            }
+
+            public void Picture(string rtf)
+            {
+                if (rtf.Length == 0)
+                {
+                    return;
+                }
+                Output.Append(rtf);
+                _paraOpen = true;
+                _lineEmpty = false;
                 _pendingSpace = false;
             }
 

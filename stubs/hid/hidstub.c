@@ -20,14 +20,17 @@
  *   closes it through Mono, and the writer thread then stops on EPIPE. One session at a time: a
  *   new CreateFileW ends the previous one (its reader then sees end of file).
  * - HidD_SetFeature takes 32-byte feature reports [0]=0x53, [1]=command, [2]=len|(seq<<5),
- *   [3..]=payload. SetConfig (0x10) reads the readings per sweep from payload[8..9] (uint16 LE,
- *   see SweepSettingsV3.ToBytes) and starts streaming; StopSweep (0x85) pauses, StartSweep (0x89)
+ *   [3..]=payload. SetConfig (0x10) reads the start frequency in kHz from payload[0..3], the step
+ *   in Hz from payload[4..7] and the readings per sweep from payload[8..9] (little-endian, see
+ *   SweepSettingsV3.ToBytes) and starts streaming; StopSweep (0x85) pauses, StartSweep (0x89)
  *   resumes; other commands are accepted and ignored.
  * - A writer thread streams 64-byte input reports, one sweep every 100 ms: [0]=report id 0x01,
  *   [1..2]=sample offset within the sweep (uint16 LE), [3..63]=61 readings, one byte each.
  *   Sweeps come from the file named by RALNOVAN_SWEEPS (one sweep a line, readings 0-255
- *   separated by spaces, replayed in a loop; a short line is padded with its last value, a long
- *   one cut), read at CreateFileW; without it a noise floor of 68 +/- 2.
+ *   separated by spaces, replayed in a loop), read at CreateFileW; without it a noise floor of
+ *   68 +/- 2. Each line is the spectrum over 2400-2483.5 MHz, its readings spread evenly over
+ *   that range: each reading of the configured sweep takes the line's reading nearest its
+ *   frequency, and the noise floor outside that range.
  * - HidD_GetPreparsedData/HidP_GetCaps report usage page 0xFF00, input 64, feature 32 bytes.
  */
 #include <errno.h>
@@ -52,6 +55,8 @@
 #define PACKET 64
 #define PER_PACKET (PACKET - 3)
 #define SWEEP_MS 100
+#define FILE_START_KHZ 2400000.0
+#define FILE_STOP_KHZ 2483500.0
 
 typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
 typedef struct { uint32_t cbSize; GUID InterfaceClassGuid; uint32_t Flags; uintptr_t Reserved; } SP_DEVICE_INTERFACE_DATA;
@@ -69,6 +74,7 @@ static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static intptr_t dev_handle = INVALID_HANDLE;
 static uint32_t dev_gchandle;
 static int dev_wfd = -1, dev_streaming, dev_readings;
+static uint32_t dev_start_khz, dev_step_hz;
 static volatile int dev_stop;
 static pthread_t dev_writer;
 
@@ -145,23 +151,27 @@ static void *writer(void *arg)
 
     while (!dev_stop) {
         int readings, i, off;
+        double start_khz, step_khz;
         pthread_mutex_lock(&lock);
         readings = dev_streaming ? dev_readings : 0;
+        start_khz = dev_start_khz;
+        step_khz = dev_step_hz / 1000.0;
         pthread_mutex_unlock(&lock);
         if (readings <= 0) {
             usleep(10000);
             continue;
         }
-        if (nsweeps > 0) {
-            const uint8_t *v = values + start[next];
-            int n = len[next];
-            for (i = 0; i < readings; i++)
-                sweep[i] = v[i < n ? i : n - 1];
-            next = (next + 1) % nsweeps;
-        } else {
-            for (i = 0; i < readings; i++)
+        for (i = 0; i < readings; i++) {
+            double khz = start_khz + i * step_khz;
+            if (nsweeps > 0 && khz >= FILE_START_KHZ && khz <= FILE_STOP_KHZ) {
+                int n = len[next];
+                sweep[i] = values[start[next] + (n > 1 ? (int)((khz - FILE_START_KHZ) * (n - 1) / (FILE_STOP_KHZ - FILE_START_KHZ) + 0.5) : 0)];
+            } else {
                 sweep[i] = (uint8_t)(66 + rand_r(&seed) % 5);
+            }
         }
+        if (nsweeps > 0)
+            next = (next + 1) % nsweeps;
         for (off = 0; off < readings; off += PER_PACKET) {
             int count = readings - off < PER_PACKET ? readings - off : PER_PACKET;
             memset(packet, 0, PACKET);
@@ -298,6 +308,8 @@ unsigned char HidD_SetFeature(intptr_t handle, const uint8_t *report, uint32_t l
         if (report[1] == 0x10 && (report[2] & 0x1F) >= 10) {
             int readings = report[3 + 8] | (report[3 + 9] << 8);
             dev_readings = readings > 65535 ? 65535 : readings;
+            memcpy(&dev_start_khz, report + 3, 4);
+            memcpy(&dev_step_hz, report + 3 + 4, 4);
             dev_streaming = 1;
         } else if (report[1] == 0x85) {
             dev_streaming = 0;

@@ -49,6 +49,17 @@ namespace RalnoVan.Tests
         }
 
         [Fact]
+        public void ScannedNetworksShowTheirRegisteredMakersAndAnUnknownPrefixShowsUnknown()
+        {
+            var controller = Fresh();
+            controller.LogNetworkData(new[] { Heard("a", 0x00E04C010203, -50), Heard("b", 0xF4BD9E010203, -50), Heard("c", 0x123456010203, -50) });
+            Func<long, string> vendor = mac => controller.MyDataModel.Single(ap => ap.MacAddress.MyValue == mac).Vendor;
+            Assert.Equal("REALTEK SEMICONDUCTOR CORP.", vendor(0x00E04C010203));
+            Assert.Equal("Cisco Systems, Inc", vendor(0xF4BD9E010203));
+            Assert.Equal(AdapterVendors.Unknown, vendor(0x123456010203));
+        }
+
+        [Fact]
         public void NetworksThatGoQuietTurnStaleAndLeave()
         {
             var controller = Fresh();

@@ -6,13 +6,14 @@ namespace RalnoVan.Tests
 {
     /// <summary>
     /// Writes recordings in the schema FileManager creates: settings sets, and sweeps stored as
-    /// 8 bytes of little-endian ticks followed by one byte per reading.
+    /// 8 bytes of little-endian ticks followed by one byte per reading; a flat level above 0 gives
+    /// every reading that level.
     /// </summary>
     static class Recording
     {
         public static readonly DateTime Start = new DateTime(2026, 1, 5, 10, 0, 0);
 
-        public static string Write(string version = "1.0", int sets = 1, int sweeps = 20, int deviceId = 0, bool netData = false, bool signal = false)
+        public static string Write(string version = "1.0", int sets = 1, int sweeps = 20, int deviceId = 0, bool netData = false, bool signal = false, int flat = 0)
         {
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".sqlite");
             using (var c = new SQLiteConnection("data source=" + path))
@@ -33,7 +34,7 @@ namespace RalnoVan.Tests
                         byte[] blob = new byte[8 + 335];
                         BitConverter.GetBytes(Start.AddMinutes(10 * s).AddSeconds(k).Ticks).CopyTo(blob, 0);
                         for (int i = 8; i < blob.Length; i++)
-                            blob[i] = (byte)(68 + (i % 5) + s + (signal && k % 3 == 0 && i > 116 && i < 196 ? 60 : 0));
+                            blob[i] = (byte)(flat > 0 ? flat : 68 + (i % 5) + s + (signal && k % 3 == 0 && i > 116 && i < 196 ? 60 : 0));
                         Run(c, "INSERT INTO SweepAmpRowData (SweepSettingsID, SerializedData) VALUES (@p0, @p1);", s + 1, blob);
                     }
                 }

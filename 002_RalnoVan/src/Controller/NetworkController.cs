@@ -227,6 +227,7 @@ namespace RalnoVan.Controller
 
             // get rid of access points in the model that are marked as "stale"
             //   so that they are only removed on mere whim when the user hits the "refresh" button
+            lock (MyDataModel)
             for (int i = 0; i < MyDataModel.Count;i++)
             {
                 if (MyDataModel[i].Stale)

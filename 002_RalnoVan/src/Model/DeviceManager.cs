@@ -23,6 +23,12 @@ namespace RalnoVan.Model
         public Device MyActiveDevice { get; private set; }
 
         /// <summary>
+        /// Raised when the analyser has taken new settings and the incoming collection has started
+        /// their settings set, before the analyser streams it, whoever asked for the change.
+        /// </summary>
+        public event EventHandler SettingsChangedEvent;
+
+        /// <summary>
         /// Opens the first device the filter accepts; false when there is none or it fails to open.
         /// </summary>
         public bool Connect(IDeviceFilter filter)
@@ -61,6 +67,9 @@ namespace RalnoVan.Model
             System.Threading.Thread.Sleep(500);
             device.MySweepSettings = settings;
             IncomingSweepCollection.Instance.Start(settings, HardwareVersion.Chan33);
+            var handler = SettingsChangedEvent;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
             device.Open();
         }
 

@@ -176,10 +176,8 @@ namespace RalnoVan.View
 							return;
 						}
 
-						// The divisor counts hPoint inclusively, but the loop above stops before
-						// hPoint. For points 10 to 14 that is 4 samples divided by 5, which biases
-						// every average downward by one point's share.
-						int numPoints = hPoint - lPoint + 1;
+						// The loop above reads the points from lPoint up to but excluding hPoint.
+						int numPoints = hPoint - lPoint;
 						// Average power is a sum of milliwatt values looked up per frequency
 						// point, then divided by the point count. The table is searched in reverse
 						// to map that mean back to an RSSI index. A miss returns the bitwise
@@ -255,7 +253,7 @@ namespace RalnoVan.View
 										return;
 									}
 								}
-								int numPoints = hPoint - lPoint + 1;
+								int numPoints = hPoint - lPoint;
 								int index = Array.BinarySearch(mW, averagemW / numPoints);
 								channel.Current = amplitude[index >= 0 ? index : ~index];
 							}

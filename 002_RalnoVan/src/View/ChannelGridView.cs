@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -74,7 +75,8 @@ namespace RalnoVan.View
 
         /// <summary>
         /// Makes the channel list and the rows afresh for the channel type and range; the
-        /// statistics start at zero until the next update.
+        /// statistics start at zero until the next update, but a channel that stays keeps its
+        /// access-point count, which only the next network batch renews.
         /// </summary>
         public void Rebuild()
         {
@@ -85,6 +87,7 @@ namespace RalnoVan.View
             }
             lock (_channels)
             {
+                var previous = new List<Channel>(_channels);
                 _channels.Clear();
                 ChannelFactory factory = new ChannelFactory(_minMhz, _maxMhz);
                 if (ChannelType == ChannelTypes.Network)
@@ -94,6 +97,9 @@ namespace RalnoVan.View
                 Rows.Clear();
                 foreach (Channel channel in _channels)
                 {
+                    Channel kept = previous.Find(c => c.Name == channel.Name && c.MinFreqMhz == channel.MinFreqMhz);
+                    if (kept != null)
+                        channel.NumAPs = kept.NumAPs;
                     Rows.Add();
                 }
                 InvalidateChannelGrid();

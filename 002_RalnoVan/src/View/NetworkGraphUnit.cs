@@ -285,6 +285,8 @@ namespace RalnoVan.View
                             // for every sample, not every network; a colour already given to the
                             // access point in SeenAPs takes precedence.
                             Color myColor = Utilities.ApColors[this.MyColorSelect % Utilities.ApColors.Length];
+                            // The controller adds to SeenAPs and the data model under this lock.
+                            lock (NetworkController.Instance.MyDataModel)
                             foreach (AccessPoint point in NetworkController.Instance.SeenAPs)
                             {
                                 if (point.MacAddress.MyValue == this.MyNetworkId)
@@ -296,6 +298,7 @@ namespace RalnoVan.View
                             // AddLine is called for every sample, before the indexer is used for
                             // the visibility flag and point below.
                             this.MyTimeCourseGraph.AddLine(this.MyNetworkId, myColor, false, data.Ssid);
+                            lock (NetworkController.Instance.MyDataModel)
                             foreach (AccessPoint point2 in NetworkController.Instance.MyDataModel)
                             {
                                 if (point2.MacAddress.MyValue == this.MyNetworkId)

@@ -35,6 +35,9 @@ namespace RalnoVan.View
             : base()
         {
             this.InitializeComponent();
+            // The empty-grid hint shows only while the table has no rows.
+            dataGridView.RowsAdded += (s, e) => hintLabel.Visible = false;
+            dataGridView.RowsRemoved += (s, e) => hintLabel.Visible = dataGridView.Rows.Count == 0;
 
             this.MyDataModel = NetworkController.Instance.MyDataModel;
 

@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using Microsoft.VisualBasic.FileIO;
 
 namespace RalnoVan.Model.WiFi
 {
     /// <summary>
     /// Names the maker of an adapter from the first three bytes of its MAC (the OUI), using the
-    /// table shipped as the embedded resource vendors.txt (one "OUI name" line each, OUI in hex).
+    /// IEEE registry embedded as oui.csv (Registry,Assignment,Organization Name,Organization
+    /// Address; the assignment in hex, fields with commas or line breaks quoted).
     /// </summary>
     public sealed class AdapterVendors
     {
@@ -19,16 +21,16 @@ namespace RalnoVan.Model.WiFi
         /// </summary>
         public AdapterVendors()
         {
-            using (Stream stream = typeof(AdapterVendors).Assembly.GetManifestResourceStream("RalnoVan.Model.WiFi.vendors.txt"))
-            using (var reader = new StreamReader(stream))
+            using (Stream stream = typeof(AdapterVendors).Assembly.GetManifestResourceStream("RalnoVan.Model.WiFi.oui.csv"))
+            using (var parser = new TextFieldParser(stream) { HasFieldsEnclosedInQuotes = true })
             {
-                string line;
-                while ((line = reader.ReadLine()) != null)
+                parser.SetDelimiters(",");
+                while (!parser.EndOfData)
                 {
-                    string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+                    string[] fields = parser.ReadFields();
                     long oui;
-                    if (parts.Length == 2 && long.TryParse(parts[0], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out oui))
-                        _vendors[oui] = parts[1].Trim();
+                    if (fields.Length > 2 && long.TryParse(fields[1], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out oui))
+                        _vendors[oui] = fields[2].Trim();
                 }
             }
         }
