@@ -35,9 +35,6 @@ namespace RalnoVan.View
             : base()
         {
             this.InitializeComponent();
-            // The empty-grid hint shows only while the table has no rows.
-            dataGridView.RowsAdded += (s, e) => hintLabel.Visible = false;
-            dataGridView.RowsRemoved += (s, e) => hintLabel.Visible = dataGridView.Rows.Count == 0;
 
             this.MyDataModel = NetworkController.Instance.MyDataModel;
 
@@ -126,6 +123,8 @@ namespace RalnoVan.View
                 {
                     _myDataModel = value;
                     dataGridView.DataSource = _myDataModel;
+                    // The empty-grid hint shows only while the table has no rows.
+                    _myDataModel.ListChanged += (s, e) => hintLabel.Visible = _myDataModel.Count == 0;
                 }
             }
         }
