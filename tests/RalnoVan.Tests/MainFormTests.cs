@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -93,6 +94,22 @@ namespace RalnoVan.Tests
                 Assert.True(DeviceManager.Instance.Connect(new FilterChanLite()));
             Find<OverviewUnit>(_form).MyDensityView.ConfigureHardware(2430f, 2445f);
             Assert.Equal(100, _waterfall.MyWiSpyController.CurrentRssi.Length);
+        }
+
+        [Fact]
+        public void AReportImageOfAChartNeverShownPutsItsFirstFrequencyLabelInsideThePlot()
+        {
+            using (var image = (Bitmap)Find<OverviewUnit>(_form).MyDensityView.GetReportImage(true, new PrintColorScheme(), 720, 360))
+            {
+                Color blank = image.GetPixel(0, image.Height - 1);
+                Func<int, int, bool> inked = (x, y) => image.GetPixel(x, y) != blank;
+                // The plot's bottom border is the lowest row inked over half the width; the labels lie below it.
+                int bottom = Enumerable.Range(0, image.Height).Last(y => Enumerable.Range(0, image.Width).Count(x => inked(x, y)) > image.Width / 2);
+                int left = Enumerable.Range(0, image.Width).First(x => inked(x, bottom));
+                // The frequency labels are the lowest ink, each centred on its tick.
+                int labels = Enumerable.Range(0, image.Height).Last(y => Enumerable.Range(0, image.Width).Any(x => inked(x, y)));
+                Assert.True(Enumerable.Range(0, image.Width).First(x => inked(x, labels)) > left);
+            }
         }
     }
 }

@@ -745,10 +745,7 @@ namespace RalnoVan.View
                     int i = (int)(NoiseFloorAmplitude - NoiseFloorAmplitude % tickStep);
                     while (i < endValue)
                     {
-                        // This uses MyGraphRect rather than the graphRect parameter. When drawing
-                        // a report image with a different rectangle, the ticks follow the
-                        // on-screen rectangle.
-                        x = MyGraphRect.Bottom - (i - NoiseFloorAmplitude) * yRange;
+                        x = graphRect.Bottom - (i - NoiseFloorAmplitude) * yRange;
                         
                             // draw value
                         SizeF size = g.MeasureString(i.ToString(), Font);
@@ -829,7 +826,7 @@ namespace RalnoVan.View
                         {
                             using (Pen pen = new Pen(scheme.GridColor))
                             {
-                                x = MyGraphRect.Left + (labelFreq - IncomingSweepCollection.Instance.MyDeviceModel.MyMinFrequencyMhz) * freqStepRatio;
+                                x = graphRect.Left + (labelFreq - IncomingSweepCollection.Instance.MyDeviceModel.MyMinFrequencyMhz) * freqStepRatio;
 
                                 // draw gridline
                                 pen.Color = scheme.GridColor;
@@ -861,7 +858,7 @@ namespace RalnoVan.View
                     {
                         using (SolidBrush brush = new SolidBrush(scheme.XAxisColor))
                         {
-                            g.DrawString("Frequency", Font, brush, MyGraphRect.Left,
+                            g.DrawString("Frequency", Font, brush, graphRect.Left,
                                 graphRect.Bottom + MySpacing);
                         }
                     }
@@ -890,7 +887,7 @@ namespace RalnoVan.View
                             if (XAxisVisible
                                     && labelCount < 5)
                             {
-                                g.DrawString("Wi-Fi Channels", Font, brush, MyGraphRect.Left, graphRect.Bottom + MySpacing);
+                                g.DrawString("Wi-Fi Channels", Font, brush, graphRect.Left, graphRect.Bottom + MySpacing);
                             }
                         }
                     }
@@ -913,7 +910,7 @@ namespace RalnoVan.View
                                     // the lower edge of the first channel, then one at the upper
                                     // edge of each channel. This assumes the collection is ordered
                                     // by frequency.
-                                    x = MyGraphRect.Left + (ZigbeeChannels[0].MinFreqMhz - IncomingSweepCollection.Instance.MyDeviceModel.MyMinFrequencyMhz) * freqStepRatio;
+                                    x = graphRect.Left + (ZigbeeChannels[0].MinFreqMhz - IncomingSweepCollection.Instance.MyDeviceModel.MyMinFrequencyMhz) * freqStepRatio;
                                     // draw gridline
                                     pen.Color = scheme.GridColor;
                                     pen.DashStyle = DashStyle.Dot;
@@ -953,7 +950,7 @@ namespace RalnoVan.View
                                         && labelCount < 7)
                                 {
                                     g.DrawString("ZigBee Channels", Font, brush,
-                                                MyGraphRect.Left, graphRect.Bottom + MySpacing);
+                                                graphRect.Left, graphRect.Bottom + MySpacing);
                                 }
                             }
                         }
