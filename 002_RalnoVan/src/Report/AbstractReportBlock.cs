@@ -1,4 +1,5 @@
 using Ionic.Zip;
+using RalnoVan.Properties;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -84,7 +85,21 @@ namespace RalnoVan.Report
 
         public abstract void WriteXml(XmlWriter writer, ZipFile zip, string imagesOutputDir);
 
-        public abstract void WriteTemplateXml(XmlWriter writer, ZipFile zip, string imagesOutputDir);
+        public void WriteTemplateXml(XmlWriter writer, ZipFile zip, string imagesOutputDir)
+        {
+            WriteBlockStart(writer);
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Starts the block's element with its kind and view name; the caller ends it.
+        /// </summary>
+        protected void WriteBlockStart(XmlWriter writer)
+        {
+            writer.WriteStartElement(Settings.Default.XmlTag_Report_Block);
+            writer.WriteAttributeString(Settings.Default.XmlAttribute_Report_Type, TableType);
+            writer.WriteAttributeString(Settings.Default.XmlAttribute_Report_BaseViewName, MyBaseView.DisplayedName);
+        }
 
         protected Image ScaleImage(int width, int height, Image image)
         {

@@ -146,9 +146,7 @@ namespace RalnoVan.Report
 
         public override void WriteXml(XmlWriter writer, ZipFile zip, string imagesOutputDir)
         {
-            writer.WriteStartElement(Settings.Default.XmlTag_Report_Block);
-            writer.WriteAttributeString(Settings.Default.XmlAttribute_Report_Type, TableType);
-            writer.WriteAttributeString(Settings.Default.XmlAttribute_Report_BaseViewName, MyBaseView.DisplayedName);
+            WriteBlockStart(writer);
             writer.WriteElementString(Settings.Default.XmlTag_Report_Title, MyTitle);
             writer.WriteElementString(Settings.Default.XmlTag_Report_Description, MyHtmlDescription);
 
@@ -163,14 +161,6 @@ namespace RalnoVan.Report
             this.thumbnailPanel.BackgroundImage.Save(Path.GetTempPath() + imageName);
             ZipEntry e = zip.AddFile(Path.GetTempPath() + imageName, Settings.Default.ReportImagesDir);
 
-            writer.WriteEndElement();
-        }
-
-        public override void WriteTemplateXml(XmlWriter writer, ZipFile zip, string imagesOutputDir)
-        {
-            writer.WriteStartElement(Settings.Default.XmlTag_Report_Block);
-            writer.WriteAttributeString(Settings.Default.XmlAttribute_Report_Type, TableType);
-            writer.WriteAttributeString(Settings.Default.XmlAttribute_Report_BaseViewName, MyBaseView.DisplayedName);
             writer.WriteEndElement();
         }
 
