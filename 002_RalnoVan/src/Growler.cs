@@ -147,8 +147,10 @@ namespace RalnoVan
                 MyNotificationTypes[(int)type].DisplayName,
                 message
                 );
-            // Only queues the message. The worker thread does the actual Notify call.
-            _notificationQueue.Enqueue(notification);
+            // Only queues the message. The worker thread does the actual Notify call. The queue
+            // is shared with that thread, so it is only touched under its lock.
+            lock (_notificationQueue)
+                _notificationQueue.Enqueue(notification);
             bool did = SendEvent.Set();
         }
 
@@ -166,14 +168,16 @@ namespace RalnoVan
                     case 0: //stop event
                         return;
                     case 1: //send event
+                        // SendEvent is manual-reset. It is cleared before the queue is drained, so
+                        // a message queued meanwhile sets it again and is not left waiting.
+                        _ = SendEvent.Reset();
                         while (_notificationQueue.Count > 0)
                         {
-                            Notification notification = _notificationQueue.Dequeue();
+                            Notification notification;
+                            lock (_notificationQueue)
+                                notification = _notificationQueue.Dequeue();
                             MyGrowler.Notify(notification);
                         }
-                        // SendEvent is manual-reset, so it stays set until the queue has been
-                        // drained here.
-                        _ = SendEvent.Reset();
                         break;
                 }
             }

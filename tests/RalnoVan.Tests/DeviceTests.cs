@@ -53,6 +53,14 @@ namespace RalnoVan.Tests
         }
 
         [Fact]
+        public void BothAnalyserFiltersAcceptTheSameListedDevice()
+        {
+            const string id = @"\\?\hid#vid_04d8&pid_0c8c#7&1a2b3c#{4d1e55b2-f16f-11cf-88cb-001111000030}";
+            Assert.True(new FilterChanLite().Accept(id));
+            Assert.True(new FilterChan33().Accept(id));
+        }
+
+        [Fact]
         public void TheSetConfigPayloadCarriesStartStepAndReadings()
         {
             var settings = (SweepSettingsV3)new WiSpy24X("stand-in").MySweepSettings;
@@ -85,6 +93,13 @@ namespace RalnoVan.Tests
                     Thread.Sleep(100);
                 Assert.Equal(2425f, IncomingSweepCollection.Instance.MyDeviceModel.MyMinFrequencyMhz);
                 Assert.Equal(100, IncomingSweepCollection.Instance.MySweepData.Last().Count);
+                // Calibration points are given as [point, 0 = level, 1 = offset].
+                Assert.True(((WiSpyV3)DeviceManager.Instance.MyActiveDevice).SetCalibration(new uint[6, 2]));
+                // A data window made in auto mode while the analyser is live.
+                bool auto = RalnoVan.Properties.Settings.Default.AutoMode;
+                RalnoVan.Properties.Settings.Default.AutoMode = true;
+                new DataWindow().Dispose();
+                RalnoVan.Properties.Settings.Default.AutoMode = auto;
             }
             finally
             {
@@ -95,6 +110,10 @@ namespace RalnoVan.Tests
             Assert.Null(args.Error);
             Assert.Equal(HardwareVersion.Chan33, args.HardwareVersion);
             Assert.True(args.SettingsDict.Count >= 2);
+
+            FileManager.Instance.ReInitializeDefaultDatabase();
+            Assert.Equal("Database file does not contain any sweep data. No data to import.",
+                         FileManager.Instance.TestDatabaseFile(FileManager.Instance.DefaultDatabase).Error);
         }
     }
 }

@@ -74,6 +74,22 @@ namespace RalnoVan.Tests
         }
 
         [Fact]
+        public void InitializedAgainTheControllerTakesEachBatchOnce()
+        {
+            var controller = Fresh();
+            controller.Initialize();
+            controller.Initialize();
+            DataPlayer.Instance.Pause();
+            int updates = 0;
+            EventHandler counter = (s, e) => updates++;
+            controller.NetworkDataUpdatedEvent += counter;
+            // Initializing the data window hands its networks on once.
+            DataPlayer.Instance.MyDataWindow.Initialize();
+            controller.NetworkDataUpdatedEvent -= counter;
+            Assert.Equal(1, updates);
+        }
+
+        [Fact]
         public void TheScannerHearsTheAdapterAfreshAndLogsToTheDatabase()
         {
             string file = Path.GetTempFileName();

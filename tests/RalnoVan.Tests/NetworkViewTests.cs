@@ -46,6 +46,19 @@ namespace RalnoVan.Tests
         }
 
         [Fact]
+        public void ANetworksTableClosedWithItsWindowNoLongerFollowsTheController()
+        {
+            Views();
+            var grid = new NetworkGridUnit();
+            int checks = 0;
+            grid.ApCheckedEvent += (s, e) => checks++;
+            using (var window = new Form())
+                window.Controls.Add(grid);
+            NetworkController.Instance.LogNetworkData(new[] { new NetworkData(DateTime.Now, new MacAddress(0x0011220A0B99), "late", 1, -60, "Open") });
+            Assert.Equal(0, checks);
+        }
+
+        [Fact]
         public void TheNetworksTableListsTheNetworks()
         {
             string[][] table = Views().MyNetworkGridUnit.GetReportHtmlTable();

@@ -19,5 +19,16 @@ namespace RalnoVan.Tests
             Assert.Contains("<blockquote><body>fresh news</body>", text);
             Assert.DoesNotContain("old", text);
         }
+
+        [Fact]
+        public void AFailedDownloadLeavesTheNewsFileAsItWas()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<p>old</p>");
+            string url;
+            LocalServer.Start("", out url).Dispose();
+            Download.UpdateFile(file, url);
+            Assert.Equal("<p>old</p>", File.ReadAllText(file));
+        }
     }
 }

@@ -86,6 +86,43 @@ namespace RalnoVan.Tests
         }
 
         [Fact]
+        public void InAutoModeTheWindowKeepsTheNetworksFromTheStart()
+        {
+            Open(Recording.Write(sweeps: 5, netData: true), 1);
+            bool auto = RalnoVan.Properties.Settings.Default.AutoMode;
+            RalnoVan.Properties.Settings.Default.AutoMode = true;
+            var window = new DataWindow();
+            RalnoVan.Properties.Settings.Default.AutoMode = auto;
+            // The networks heard at 0 and 30 s both stay, though the window is 10 s wide.
+            window.PlayNetworkFileData(TimeSpan.FromSeconds(40));
+            Assert.Equal(2, window.MyDataWindowNetworkCollection.Count);
+            window.Dispose();
+        }
+
+        [Fact]
+        public void PlayingAFileTakesOverFromLivePlayback()
+        {
+            Open(Recording.Write(sweeps: 5), 1);
+            DataPlayer.Instance.PlayToCurrent();
+            DataPlayer.Instance.PlayFile();
+            Assert.True(DataPlayer.Instance.PlayingFile);
+            DataPlayer.Instance.Pause();
+        }
+
+        [Fact]
+        public void AnEmptyPopupMergedEitherWayLeavesTheCoveredTime()
+        {
+            Open(Recording.Write(sweeps: 2), 1);
+            var filled = new DensityPopup();
+            filled.AddSweep(IncomingSweepCollection.Instance.MySweepData[0]);
+            filled.Merge(new DensityPopup());
+            Assert.Equal(Recording.Start, filled.MyTailTime);
+            var empty = new DensityPopup();
+            empty.Merge(filled);
+            Assert.Equal(Recording.Start, empty.MyTailTime);
+        }
+
+        [Fact]
         public void SettingTheTimeSpanReportsTheNewSpan()
         {
             Open(Recording.Write(sweeps: 5), 1);

@@ -42,6 +42,7 @@ namespace RalnoVan.Tests
                 {
                     Run(c, "CREATE TABLE NetData (ID INTEGER PRIMARY KEY AUTOINCREMENT, Timestamp INTEGER, Mac INTEGER, Ssid TEXT, Channel INTEGER, Rssi INTEGER, Privacy TEXT);");
                     Run(c, "INSERT INTO NetData (Timestamp, Mac, Ssid, Channel, Rssi, Privacy) VALUES (@p0, 17, 'home', 6, -55, 'WPA2');", Start.Ticks);
+                    Run(c, "INSERT INTO NetData (Timestamp, Mac, Ssid, Channel, Rssi, Privacy) VALUES (@p0, 17, 'home', 6, -57, 'WPA2');", Start.AddSeconds(30).Ticks);
                 }
             }
             return path;

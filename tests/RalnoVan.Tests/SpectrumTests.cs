@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using RalnoVan.Controller;
@@ -85,6 +87,19 @@ namespace RalnoVan.Tests
             Assert.True(float.Parse(row("7")[duty]) > 0);
             Assert.Equal(0f, float.Parse(row("1")[duty]));
             Assert.True(float.Parse(row("7")[grade]) < float.Parse(row("1")[grade]));
+
+            // A hidden column is left out of the table.
+            var grid = _session.Views.MyChannelGridUnit.Controls.OfType<ChannelGridView>().Single();
+            grid.Columns[grid.Columns.Count - 1].Visible = false;
+            try
+            {
+                table = _session.Views.MyChannelGridUnit.GetReportHtmlTable();
+            }
+            finally
+            {
+                grid.Columns[grid.Columns.Count - 1].Visible = true;
+            }
+            Assert.Equal(grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText).Take(grid.Columns.Count - 1), table[0]);
         }
 
         [Fact]
@@ -110,7 +125,92 @@ namespace RalnoVan.Tests
             for (int i = 0; i < 150 && transmitters.Count == 0; i++)
                 Thread.Sleep(100);
             var found = transmitters.ToList();
-            Assert.Contains(found, t => t.MyName.StartsWith("802.11 Wi-Fi") && Math.Abs(t.MyFrequency - 2437f) < 6f);
+            var wifi = found.First(t => t.MyName.StartsWith("802.11 Wi-Fi") && Math.Abs(t.MyFrequency - 2437f) < 6f);
+            // The score shows as a whole percent, from 50 to 100.
+            Assert.InRange(int.Parse(Regex.Match(wifi.MyName, @" - (\d+)%$").Groups[1].Value), 50, 100);
+        }
+
+        [Fact]
+        public void HidingTheWaterfallCollapsesItsPanelAndKeepsTheDensityChart()
+        {
+            var overview = _session.Views.MyOverviewUnit;
+            var split = (SplitContainer)overview.MyWaterfallView.Parent.Parent;
+            overview.WaterfallVisible = false;
+            bool waterfallCollapsed = split.Panel2Collapsed, densityCollapsed = split.Panel1Collapsed;
+            overview.WaterfallVisible = true;
+            Assert.True(waterfallCollapsed);
+            Assert.False(densityCollapsed);
+        }
+
+        [Fact]
+        public void TheClassifyWindowTracksItsRangeAndDropsASweepWithABadReading()
+        {
+            var window = new ClassifySweepCollection(3, 100) { MyMaxSweeps = 1 };
+            window.AddSweeps(new[] { new SweepData(new byte[] { 80, 79, 78 }) });
+            Assert.Equal(80, window.MaxRssiEver);
+            Assert.Equal(78, window.MinRssiEver);
+            // A reading of 200 is past the map; the sweep counts up to it and is later dropped whole.
+            window.AddSweeps(new[] { new SweepData(new byte[] { 70, 200, 70 }) });
+            var last = new SweepData(new byte[] { 60, 60, 60 });
+            window.AddSweeps(new[] { last });
+            Assert.Same(last, Assert.Single(window));
+            Assert.Equal(1f, window.MyNormalizedDensityMap[2, 60]);
+        }
+
+        static WaterfallLineCollection Lines(params WaterfallLine[] lines)
+        {
+            var collection = new WaterfallLineCollection();
+            collection.Initialize(TimeSpan.FromSeconds(10), 10);
+            collection.AddRange(lines);
+            return collection;
+        }
+
+        [Fact]
+        public void AWaterfallLineAveragesThePowerOfItsSweeps()
+        {
+            int readings = IncomingSweepCollection.Instance.MyDeviceModel.MyReadingsPerSweep;
+            var lines = Lines();
+            // One line a second: the sweep at 2 s closes the line of the three sweeps at 0, 1 and 2 s.
+            lines.AddSweeps(Enumerable.Range(0, 3).Select(i => new SweepData(Enumerable.Repeat((byte)70, readings).ToArray(), Recording.Start.AddSeconds(i))).ToList());
+            Assert.All(Assert.Single(lines).Rssi, rssi => Assert.Equal(70, rssi));
+        }
+
+        [Fact]
+        public void AWaterfallAsFullAsItsBitmapDrawsEveryLine()
+        {
+            int readings = IncomingSweepCollection.Instance.MyDeviceModel.MyReadingsPerSweep;
+            var view = new WaterfallView { MyDataCeiling = 200 };
+            view.InitializeMyDataBitmap(1);
+            Func<Color> centre = () => { using (var image = (Bitmap)view.GetReportImage(true, new PrintColorScheme(), 400, 300)) return image.GetPixel(200, 150); };
+            Color blank = centre();
+            view.UpdateView(Lines(new WaterfallLine(Recording.Start, Enumerable.Repeat(150, readings).ToArray(), 150)));
+            Assert.NotEqual(blank, centre());
+        }
+
+        [Fact]
+        public void AControllerWithoutChartsTakesDataAndIsDisposed()
+        {
+            var sweeps = IncomingSweepCollection.Instance.MySweepData.Take(3).ToList();
+            var controller = new WiSpyController();
+            controller.DataWindow_WispyDataAlteredEvent(this, new DataWindowDataEventArgs<SweepData>(sweeps));
+            controller.EnumerateEntireModel(sweeps);
+            controller.Dispose();
+            Assert.Equal(sweeps[0][0], controller.MaxRssi[0]);
+        }
+
+        [Fact]
+        public void APlaybackWaterfallHandedToAnotherControllerLeavesTheFirst()
+        {
+            var first = new WiSpyController();
+            var second = new WiSpyController();
+            var unit = new PlaybackWaterfallUnit(first);
+            unit.MyWiSpyController = second;
+            Assert.Null(first.MyPlaybackWaterfallView);
+            Assert.NotNull(second.MyPlaybackWaterfallView);
+            unit.MyWiSpyController = null;
+            unit.Dispose();
+            first.Dispose();
+            second.Dispose();
         }
 
         [Fact]

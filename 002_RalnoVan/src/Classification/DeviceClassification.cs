@@ -56,6 +56,8 @@ namespace RalnoVan.Classification
                 StreamReader streamReader = new StreamReader(resourceStream);
 
                 Classifier newClassifier = new Classifier(streamReader);
+                // The profile is read whole, so the reader and its stream are closed here.
+                streamReader.Dispose();
 
                 MyClassifierList.Add(newClassifier);
             }
@@ -348,7 +350,7 @@ namespace RalnoVan.Classification
                     // maxAmp is truncated to index the RSSI-to-amplitude table, so it must stay
                     // within the table's length.
                     var newTransmitter = new Transmitter(classifier, score, markerIndex, rssiToAmpLookupTable[(int)maxAmp]);
-                    newTransmitter.MyName = newTransmitter.MyClassifier.MyName + string.Format(" - {0}%", score);
+                    newTransmitter.MyName = newTransmitter.MyClassifier.MyName + string.Format(" - {0:0}%", score * 100);
                     bool unique = MyTempTransmitterCollection.AddUnique(newTransmitter);
                 }
             }

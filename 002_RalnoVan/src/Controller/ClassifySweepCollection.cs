@@ -201,7 +201,7 @@ namespace RalnoVan.Controller
                   }
 
                   // update max RSSI, if new value detected
-                  else if (value > MaxRssiEver)
+                  if (value > MaxRssiEver)
                   {
                      this.MaxRssiEver = value;
                   }
@@ -250,8 +250,9 @@ namespace RalnoVan.Controller
                      catch (IndexOutOfRangeException)
                      {
                         // For some reason we were getting exceptions on long runs and switching devicves, this should
-                        // keep things from locking up...
-                        return;
+                        // keep things from locking up... The sweep was counted only up to this
+                        // reading, so deducting stops here and the sweep is still removed.
+                        break;
                      }
                   }
 

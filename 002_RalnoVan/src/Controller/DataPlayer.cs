@@ -142,7 +142,7 @@ namespace RalnoVan.Controller
          if (null != handlerList)
          {
             // Notify handlers of "event"
-            CommandChangedEvent(this, new CommandChangedEventArgs(state));
+            handlerList(this, new CommandChangedEventArgs(state));
          }
       }
       /// <summary>
@@ -337,7 +337,9 @@ namespace RalnoVan.Controller
       /// </summary>
       public void PlayToCurrent()
       {
-         if (this.MyCurrentCommand.MyState != PlayerState.Playing)
+         // Only live playback itself is left running; file playback, which is also Playing,
+         // switches over.
+         if (!(this.MyCurrentCommand is PlayToCurrentCommand))
          {
             this.MyLastTick = DateTime.Now;
             this.MyCurrentCommand = new PlayToCurrentCommand();
@@ -350,7 +352,9 @@ namespace RalnoVan.Controller
       /// </summary>
       public void PlayFile()
       {
-         if (this.MyCurrentCommand.MyState != PlayerState.Playing)
+         // Only file playback itself is left running; live playback, which is also Playing,
+         // switches over.
+         if (!(this.MyCurrentCommand is PlayFileCommand))
          {
             this.MyLastTick = DateTime.Now;
             this.MyCurrentCommand = new PlayFileCommand();

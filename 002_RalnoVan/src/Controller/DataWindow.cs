@@ -73,8 +73,9 @@ namespace RalnoVan.Controller
                 Settings.Default.AutoMode = value;
                 if (value == true)
                 {
-                    // Head and tail equal over a data range.  
-                    if (DeviceManager.Instance.MyActiveDevice != null)
+                    // Head and tail equal over a data range. Like ResetTail, this waits until
+                    // both collections exist.
+                    if (DeviceManager.Instance.MyActiveDevice != null && MyDataWindowSweepCollection != null && MyDataWindowNetworkCollection != null)
                     {
                         // MyHeadTime is the newer of the two collections' last timestamps, so this
                         // re-queries around the current head while widening MyTimeSpan to cover
@@ -254,7 +255,8 @@ namespace RalnoVan.Controller
 
         private int MyNetworkDataCount
         {
-            get { return MyDataWindowNetworkCollection.Count; }
+            // Initialize tallies the sweeps before it makes the network collection.
+            get { return MyDataWindowNetworkCollection == null ? 0 : MyDataWindowNetworkCollection.Count; }
         }
 
         #endregion
@@ -332,8 +334,8 @@ namespace RalnoVan.Controller
         /// </summary>
         public void Initialize()
         {
-            // AutoMode is assigned before the collections are rebuilt; its setter skips ResetTail
-            // until both collections exist.
+            // AutoMode is assigned before the collections are rebuilt; its setter skips MoveHead
+            // and ResetTail until both collections exist.
             AutoMode = Settings.Default.AutoMode;
 
             if (AutoMode == false)
@@ -582,7 +584,7 @@ namespace RalnoVan.Controller
             }
 
             // Remove old data
-            if (MyNetworkDataTimeDelta > MyTimeSpan)
+            if (AutoMode == false && MyNetworkDataTimeDelta > MyTimeSpan)
             {
                 while (MyNetworkDataTimeDelta > MyTimeSpan)
                 {

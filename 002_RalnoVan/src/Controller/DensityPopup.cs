@@ -109,7 +109,8 @@ namespace RalnoVan.Controller
             double avgPower = 0;
             float totalAmplitude = 0;
             float totalCount = 0;
-            lock (Bitmap)
+            // The bitmap is replaced below, so the popup itself is the lock.
+            lock (this)
             {
                 // Rows cover amplitudes from the noise floor to the ceiling inclusive, e.g. 44 to
                 // 180 gives 137 rows; higher amplitudes are drawn nearer the top.
@@ -171,8 +172,9 @@ namespace RalnoVan.Controller
             if (popup.MyHeadTime > this.MyHeadTime)
                 this.MyHeadTime = popup.MyHeadTime;
 
-            // Both head and tail widen to cover the two time ranges.
-            if (popup.MyTailTime < this.MyTailTime)
+            // Both head and tail widen to cover the two time ranges. An empty popup's tail is
+            // MinValue and covers no time.
+            if (popup.MyTailTime != DateTime.MinValue && (popup.MyTailTime < this.MyTailTime || this.MyTailTime == DateTime.MinValue))
                 this.MyTailTime = popup.MyTailTime;
 
             CreateBitmap();

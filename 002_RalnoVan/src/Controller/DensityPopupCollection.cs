@@ -109,7 +109,8 @@ namespace RalnoVan.Controller
         private void MergePopups()
         {
             // Merge!!!
-            for (int index = 0; index < base.Count; index++)
+            // With an odd count the last popup has no partner and stays as it is.
+            for (int index = 0; index < base.Count - 1; index++)
             {
                 base[index].Merge(base[index + 1]);
                 base.RemoveAt(index + 1);

@@ -262,7 +262,8 @@ namespace RalnoVan.Controller
 
                     // if that AccessPoint wasn't already in the dataModel, add it to the list of new aps
                     //      that should only happen if it has just been created
-                    ap.Vendor = MyAdapterVendors.GetVendor(ap.MacAddress);
+                    // Without a vendor lookup the network is still listed, with no vendor.
+                    ap.Vendor = MyAdapterVendors?.GetVendor(ap.MacAddress);
                     ap.Alias = Utilities.CreateAlias(ap, MyDataModel);
                     MyDataModel.Add(ap);
 
@@ -381,10 +382,19 @@ namespace RalnoVan.Controller
                         "Unable to start WiFi Explorer Pro.\n\nCould not find a usable Wi-Fi adapter.",
                         "WLAN client failed to initialize",
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    MyIsInitialized = false;
-                    return;
                 }
+                MyIsInitialized = false;
+                return;
             }
+            // A second call starts afresh: the previous handler stops and the handlers below are
+            // subscribed once.
+            if (MyNetworkDatabaseHandler != null)
+            {
+                MyNetworkDatabaseHandler.Stop();
+                MyNetworkDatabaseHandler.Dispose();
+            }
+            DataPlayer.Instance.MyDataWindow.TimeSpanAlteredEvent -= DataWindow_TimeSpanAlteredEvent;
+            DataPlayer.Instance.MyDataWindow.NetworkDataAlteredEvent -= DataWindow_NetworkDataAlteredEvent;
             MyNetworkDatabaseHandler = new NetworkDatabaseHandler();
             MyNetworkDatabaseHandler.MyLogNetworkData = _logNetworkData;
 

@@ -74,11 +74,11 @@ namespace RalnoVan.Controller
 
             // Walks down from the top bucket until it holds 3 percent of the counted samples, and
             // never goes below index 10.
-            int count = 99;
+            int count = 100;
             int totalForMin = default(int);
             while (true)
             {
-                totalForMin += buckets[count--];
+                totalForMin += buckets[--count];
                 if (totalForMin >= (0.03f * totalCount))
                     break;
                 if (count <= minIndexDensity)

@@ -236,8 +236,6 @@ namespace RalnoVan.Controller
                                 return false;
                             }
                         }
-                        MyNextWaterfallLineAggregationCount++;
-
 
                         int[] rssiRepresentation = new int[s.Count];
                         int index2;

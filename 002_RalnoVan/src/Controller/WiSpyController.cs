@@ -285,65 +285,73 @@ namespace RalnoVan.Controller
         public void DataWindow_TimeSpanAlteredEvent(object sender, TimeSpanAlteredEventArgs e)
         {
             // The rebuild runs on its own thread, so the event raiser is not blocked while the
-            // whole window is re-enumerated.
-            new Thread(new ThreadStart(RebuildModel)).Start();
+            // whole window is re-enumerated. It holds the same lock as the data handler, so the
+            // model is never rebuilt and updated at once.
+            new Thread(() => { lock (this) RebuildModel(); }).Start();
         } 
         #endregion Event Handlers
 
         #region Member Functions
         public void DataWindow_WispyDataAlteredEvent(object sender, DataWindowDataEventArgs<SweepData> e)
         {
-            bool wasCreateWaterfallLine = false;
-            if (e.RemovedData != null)
+            lock (this)
             {
-                RemoveSweepsFromModel(e.RemovedData);
-            }
-
-            if (e.AddedData != null)
-            {
-                // AddSweeps returns true only when a new waterfall line was completed. The
-                // waterfall and the device finder are updated only in that case.
-                wasCreateWaterfallLine = MyWaterfallLineCollection.AddSweeps(e.AddedData);
-                AddSweepsToModel(e.AddedData, true);
-                MyClassifySweepCollection.AddSweeps(e.AddedData);
-            }
-            // Normalising comes before AdjustCeiling, and both come before colour translation,
-            // because the translation reads the normalised map and the ceiling.
-            NormalizeDensityModel();
-            AdjustCeiling();
-            MyDensityColorMap.TranslateModel(
-                    NormalizedDensityMap, Settings.Default.DensityClassicColorStyle,
-                    IncomingSweepCollection.Instance.MyDeviceModel.MyExpectedNoiseFloorRssi,
-                    IncomingSweepCollection.Instance.MyDeviceModel.MyRssiMax,
-                    IncomingSweepCollection.Instance.MyDeviceModel.MyExpectedNoiseFloorRssi,
-                    MyWaterfallView.MyDataCeiling);
-
-            MyDensityView.UpdateView(MyDensityColorMap, CurrentRssi, MaxRssi, AveragePowerInRssi);
-            // The outline is built from the classify collection's own normalised map, not from
-            // NormalizedDensityMap.
-            MyDensityOutlineCreator.CalculateOutline(MyClassifySweepCollection.MyNormalizedDensityMap);
-            if(MyOutlineView != null) MyOutlineView.UpdateOutline();
-            MyDeviceClassification.ClassifyTransmitters(MyDensityOutlineCreator.MyAmplitudes, MyDensityOutlineCreator.MyDensities);
-
-            if (wasCreateWaterfallLine)
-            {
-                if (MyWaterfallView != null) MyWaterfallView.UpdateView(MyWaterfallLineCollection);
-
-                // stop > start also keeps the divisor in GetZoomedAggregateRssi above zero.
-                if (MyDeviceFinderUnit != null && (DevFinderStopFreq > DevFinderStartFreq))
+                bool wasCreateWaterfallLine = false;
+                if (e.RemovedData != null)
                 {
-                    int zoomedAvgRssi = GetZoomedAggregateRssi(MyWaterfallLineCollection.Head);
-                    MyDeviceFinderUnit.UpdateGraph(zoomedAvgRssi, MyWaterfallLineCollection.Head.Timestamp);
+                    RemoveSweepsFromModel(e.RemovedData);
                 }
-            }
-            // The playback waterfall is repainted here only when no device is active.
-            if (MyPlaybackWaterfallView != null && RalnoVan.Model.DeviceManager.Instance.MyActiveDevice == null)
-            {
-                MyPlaybackWaterfallView.Invalidate();
-            }
-            if (MyChannelGridUnit != null)
-            {
-                MyChannelGridUnit.UpdateChannelData();
+
+                if (e.AddedData != null)
+                {
+                    // AddSweeps returns true only when a new waterfall line was completed. The
+                    // waterfall and the device finder are updated only in that case.
+                    wasCreateWaterfallLine = MyWaterfallLineCollection.AddSweeps(e.AddedData);
+                    AddSweepsToModel(e.AddedData, true);
+                    MyClassifySweepCollection.AddSweeps(e.AddedData);
+                }
+                // Normalising comes before AdjustCeiling, and both come before colour translation,
+                // because the translation reads the normalised map and the ceiling.
+                NormalizeDensityModel();
+                AdjustCeiling();
+                // As in RebuildModel, the charts are drawn only once both views are assigned.
+                if (MyWaterfallView != null && MyDensityView != null)
+                {
+                    MyDensityColorMap.TranslateModel(
+                            NormalizedDensityMap, Settings.Default.DensityClassicColorStyle,
+                            IncomingSweepCollection.Instance.MyDeviceModel.MyExpectedNoiseFloorRssi,
+                            IncomingSweepCollection.Instance.MyDeviceModel.MyRssiMax,
+                            IncomingSweepCollection.Instance.MyDeviceModel.MyExpectedNoiseFloorRssi,
+                            MyWaterfallView.MyDataCeiling);
+
+                    MyDensityView.UpdateView(MyDensityColorMap, CurrentRssi, MaxRssi, AveragePowerInRssi);
+                }
+                // The outline is built from the classify collection's own normalised map, not from
+                // NormalizedDensityMap.
+                MyDensityOutlineCreator.CalculateOutline(MyClassifySweepCollection.MyNormalizedDensityMap);
+                if(MyOutlineView != null) MyOutlineView.UpdateOutline();
+                MyDeviceClassification.ClassifyTransmitters(MyDensityOutlineCreator.MyAmplitudes, MyDensityOutlineCreator.MyDensities);
+
+                if (wasCreateWaterfallLine)
+                {
+                    if (MyWaterfallView != null) MyWaterfallView.UpdateView(MyWaterfallLineCollection);
+
+                    // stop > start also keeps the divisor in GetZoomedAggregateRssi above zero.
+                    if (MyDeviceFinderUnit != null && (DevFinderStopFreq > DevFinderStartFreq))
+                    {
+                        int zoomedAvgRssi = GetZoomedAggregateRssi(MyWaterfallLineCollection.Head);
+                        MyDeviceFinderUnit.UpdateGraph(zoomedAvgRssi, MyWaterfallLineCollection.Head.Timestamp);
+                    }
+                }
+                // The playback waterfall is repainted here only when no device is active.
+                if (MyPlaybackWaterfallView != null && RalnoVan.Model.DeviceManager.Instance.MyActiveDevice == null)
+                {
+                    MyPlaybackWaterfallView.Invalidate();
+                }
+                if (MyChannelGridUnit != null)
+                {
+                    MyChannelGridUnit.UpdateChannelData();
+                }
             }
         }
 
@@ -432,8 +440,8 @@ namespace RalnoVan.Controller
             MyWaterfallLineCollection.Clear();
             MyDeviceClassification.Dispose();
             MyClassifySweepCollection.Clear();
-            MyDensityView.Dispose();
-            MyWaterfallView.Dispose();
+            if (MyDensityView != null) MyDensityView.Dispose();
+            if (MyWaterfallView != null) MyWaterfallView.Dispose();
             Settings.Default.Save();
         }
 
@@ -445,7 +453,7 @@ namespace RalnoVan.Controller
                 {
                     bool wasCreateWaterfallLine = MyWaterfallLineCollection.AddSweeps(sweeps);
                     AddSweepsToModel(sweeps, true);
-                    MyChannelGridUnit.UpdateChannelSparklines(sweeps);
+                    if (MyChannelGridUnit != null) MyChannelGridUnit.UpdateChannelSparklines(sweeps);
                     MyClassifySweepCollection.AddSweeps(sweeps);
                 }
             }
@@ -766,7 +774,7 @@ namespace RalnoVan.Controller
             if (maxRssiInModel != MyDataCeiling)
             {
                 MyDataCeiling = maxRssiInModel;
-                MyDensityView.MyDataCeiling = MyDataCeiling;
+                if (MyDensityView != null) MyDensityView.MyDataCeiling = MyDataCeiling;
                 MyDensityOutlineCreator.MyDataCeiling = MyDataCeiling;
                 if (MyOutlineView != null) MyOutlineView.MyDataCeiling = MyDataCeiling;
             }

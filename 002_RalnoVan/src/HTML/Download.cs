@@ -16,7 +16,7 @@ namespace RalnoVan.HTML
         /// <summary>
         /// Replaces localFile with the remote copy, then inserts "&lt;blockquote&gt;" after the
         /// first '&gt;'. With no '&gt;', IndexOf gives -1 and the text goes at the very start. Any
-        /// failure is swallowed.
+        /// failure is swallowed; a failed download inserts nothing.
         /// </summary>
         public static void UpdateFile(string localFile, string remotePath)
         {
@@ -39,8 +39,8 @@ namespace RalnoVan.HTML
         }
 
         /// <summary>
-        /// Returns the number of bytes written, or 0 when the request fails before any data
-        /// arrives.
+        /// Returns the number of bytes written. A failed request or a broken transfer throws,
+        /// after the response and streams are closed.
         /// </summary>
         private static int DownloadFile(string remoteFilename, string localFilename)
         {
@@ -54,7 +54,7 @@ namespace RalnoVan.HTML
             Stream localStream = null;
             WebResponse response = null;
 
-            // Use a try/catch/finally block as both the WebRequest and Stream
+            // Use a try/finally block as both the WebRequest and Stream
             // classes throw exceptions upon error
             try
             {
@@ -90,9 +90,6 @@ namespace RalnoVan.HTML
                         } while (bytesRead > 0);
                     }
                 }
-            }
-            catch
-            {
             }
             finally
             {

@@ -131,7 +131,7 @@ namespace RalnoVan.HTML
                 // through the event.
                 e.Cancel = true;
             }
-            else if (!OpenWebLinks && !e.Url.AbsolutePath.Equals("blank") && e.Url.Scheme.Equals("mailto"))
+            else if (OpenWebLinks && !e.Url.AbsolutePath.Equals("blank") && !e.Url.Scheme.Equals("mailto"))
             {
                 //open in browser
                 LinkHelper.OpenLink(e.Url.ToString(), AnalyticsMedium, AnalyticsSource);

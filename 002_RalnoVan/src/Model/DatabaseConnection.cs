@@ -48,7 +48,8 @@ namespace RalnoVan.Model
         public int RunSqlCommand(StringBuilder sb, params object[] values)
         {
             string query = sb.ToString();
-            // Each call replaces the adapter from the previous call.
+            // Each call replaces the adapter from the previous call, which is released first.
+            MyDataAdapter?.Dispose();
             MyDataAdapter = new SQLiteDataAdapter(query, MyConnection);
             // Values are bound in order to the parameters @p0, @p1, ...
             for (int i = 0; i < values.Length; i++)

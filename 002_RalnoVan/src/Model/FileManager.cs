@@ -155,9 +155,9 @@ namespace RalnoVan.Model {
             //so we can delete and re-initialize the db file.
 
             StringBuilder sql1 = new StringBuilder();
-            // Only SweepAmpRowData is dropped, while InitializeDatabase creates every table again.
-            // With SweepSettings and Version still present, that script fails partway.
-            sql1.Append("DROP TABLE SweepAmpRowData;");
+            // Every table InitializeDatabase creates is dropped, so its script can create them all
+            // again; the network log goes too, so no data of the old session is left.
+            sql1.Append("DROP TABLE SweepAmpRowData; DROP TABLE SweepSettings; DROP TABLE Version; DROP TABLE IF EXISTS NetData;");
             DatabaseConnection conn = new DatabaseConnection(DefaultDatabase);
             try
             {

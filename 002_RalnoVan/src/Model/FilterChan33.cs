@@ -10,7 +10,7 @@ namespace RalnoVan.Model {
                 deviceId = deviceId.ToLower();
                 rc = (deviceId.Contains("vid_1781") && deviceId.Contains("pid_0c90")) ||
                      (deviceId.Contains("vid_04d8") && deviceId.Contains("pid_fc27")) ||
-                     (deviceId.Contains("vid_04dk") && deviceId.Contains("pid_0c8c")) ||
+                     (deviceId.Contains("vid_04d8") && deviceId.Contains("pid_0c8c")) ||
                      (deviceId.Contains("vid_04d8") && deviceId.Contains("pid_fc23")) ||
                      (deviceId.Contains("vid_1781") && deviceId.Contains("pid_0c8b")) ||
                      (deviceId.Contains("vid_1781") && deviceId.Contains("pid_0c94")) ||

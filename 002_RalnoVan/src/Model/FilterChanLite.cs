@@ -12,7 +12,7 @@ namespace RalnoVan.Model {
                      (deviceId.Contains("vid_1781") && deviceId.Contains("pid_0c8b")) ||
                      (deviceId.Contains("vid_1781") && deviceId.Contains("pid_0c91")) ||
                      (deviceId.Contains("vid_1781") && deviceId.Contains("pid_0c94")) ||
-                     (deviceId.Contains("vid_04dk") && deviceId.Contains("pid_0c8c")) ||
+                     (deviceId.Contains("vid_04d8") && deviceId.Contains("pid_0c8c")) ||
                      (deviceId.Contains("vid_04d8") && deviceId.Contains("pid_fc23")) ||
                      (deviceId.Contains("vid_1781") && deviceId.Contains("pid_0c90"));
             }

@@ -285,7 +285,7 @@ namespace RalnoVan.View
 			// after close.
 			RalnoVan.Controller.DataPlayer.Instance.MyDataWindow.NetworkDataAlteredEvent -= new EventHandler<RalnoVan.Controller.DataWindowDataEventArgs<NetworkData>>(this.DataWindow_NetworkDataAlteredEvent);
 
-			// Persists the channel type as its enum name. LoadChannelSetting matches only "ZigBee"
+			// Persists the channel type as its enum name. LoadChannelSetting matches only "Zigbee"
 			// and "Network" and leaves the designer default otherwise.
 			Properties.Settings.Default.ChannelGridContext = this.MyChannelGridView.ChannelType.ToString();
 			Properties.Settings.Default.Save();
@@ -375,15 +375,15 @@ namespace RalnoVan.View
 			string[][] tableArray = new string[dataGridView.Rows.Count + 1][];
 
 			// Maps display position to column index so exported columns follow the on-screen
-			// order. Hidden or unlabelled columns leave zero entries, which point at column 0 and
-			// are filtered again by the same test below.
+			// order. Every column is mapped; hidden or unlabelled ones are filtered by the same
+			// test below.
 			int[] indexMapping = new int[dataGridView.Columns.Count];
 			int visibleColumnCount = 0;
 			for (int i = 0; i < indexMapping.Length; ++i)
 			{
+				indexMapping[dataGridView.Columns[i].DisplayIndex] = dataGridView.Columns[i].Index;
 				if (dataGridView.Columns[i].Visible && !dataGridView.Columns[i].HeaderText.Equals(string.Empty))
 				{
-					indexMapping[dataGridView.Columns[i].DisplayIndex] = dataGridView.Columns[i].Index;
 					++visibleColumnCount;
 				}
 			}
@@ -407,7 +407,7 @@ namespace RalnoVan.View
 					if (column.Visible && !column.HeaderText.Equals(string.Empty))
 					{
 						// Sparkline cells export only their latest sample. Empty sparklines write
-						// nothing, leaving that slot null.
+						// an empty slot, so the columns after them stay under their headers.
 						if (dataGridView[column.Index, row.Index].ValueType.Name.Equals("Int32[]"))
 						{
 							int[] sparkline = dataGridView[column.Index, row.Index].Value as int[];
@@ -419,6 +419,8 @@ namespace RalnoVan.View
 									tableArray[row.Index + 1][padding++] = value;
 								}
 							}
+							else
+								tableArray[row.Index + 1][padding++] = string.Empty;
 							continue;
 						}
 						string tempVal = dataGridView[column.Index, row.Index].FormattedValue.ToString();

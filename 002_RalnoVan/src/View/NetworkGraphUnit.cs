@@ -316,7 +316,7 @@ namespace RalnoVan.View
                                 // above a visible reading: -40 dBm gives (-8 + 2) * 5 = -30.
                                 // Hidden lines never widen the scale, and the ceiling only grows
                                 // here; ClearLines resets it to -45.
-                                this.MyTimeCourseGraph.MyMaxMagnitude = (((data.Rssi / 5f) + 2f) * 5f);
+                                this.MyTimeCourseGraph.MyMaxMagnitude = (((data.Rssi / 5) + 2) * 5);
                             }
                             this.MyColorSelect++;
                         }

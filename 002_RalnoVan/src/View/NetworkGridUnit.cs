@@ -123,10 +123,15 @@ namespace RalnoVan.View
                 {
                     _myDataModel = value;
                     dataGridView.DataSource = _myDataModel;
-                    // The empty-grid hint shows only while the table has no rows.
-                    _myDataModel.ListChanged += (s, e) => hintLabel.Visible = _myDataModel.Count == 0;
+                    _myDataModel.ListChanged += MyDataModel_ListChanged;
                 }
             }
+        }
+
+        private void MyDataModel_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            // The empty-grid hint shows only while the table has no rows.
+            hintLabel.Visible = _myDataModel.Count == 0;
         }
 
         private int _mySelectedColumnIndex = -1;
@@ -232,7 +237,7 @@ namespace RalnoVan.View
                         dataGridView.Columns["MAC"].Index, row.Index];
 
                     // Found it.
-                    if (cell.FormattedValue.ToString().Equals(accessPoint.MacAddress))
+                    if (cell.FormattedValue.ToString().Equals(accessPoint.MacAddress.ToString()))
                     {
                         // Select checkbox if appropriate.
                         dataGridView[graphColumn.Index, row.Index].Selected =
@@ -290,16 +295,17 @@ namespace RalnoVan.View
             hintLabel.Location = new Point(((Width - hintLabel.Width) / 2), ((Height - hintLabel.Height) / 2));
         }
 
-        public void Dispose()
+        private void DetachEvents()
         {
-            // The controller and data player are long-lived singletons. Their events hold a
-            // reference to this view until these handlers are removed.
+            // The controller, its data model and the data player are long-lived singletons. Their
+            // events hold a reference to this view until these handlers are removed.
             NetworkController.Instance.AccessPointAddedEvent -= NetworkController_AccessPointAddedEvent;
+            MyDataModel.ListChanged -= MyDataModel_ListChanged;
+            dataGridView.DataSource = null;
             this.MyHeaderCheckBox.CheckStateChanged -= HeaderCheckBox_CheckStateChanged;
             dataGridView.CellContentClick -= CellContent_Click;
             dataGridView.ColumnHeaderMouseClick -= DataGridView_ColumnHeaderMouseClick;
             DataPlayer.Instance.MyDataWindow.NetworkDataAlteredEvent -= DataWindow_NetworkDataAlteredEvent;
-            base.Dispose();
         }
 
         private void DrawHeaderCell(DataGridViewCellPaintingEventArgs e)
@@ -488,6 +494,9 @@ namespace RalnoVan.View
             {
                 components.Dispose();
             }
+            // Also reached when the parent form disposes its controls.
+            if (disposing)
+                DetachEvents();
             base.Dispose(disposing);
         }
 

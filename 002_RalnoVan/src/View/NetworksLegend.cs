@@ -122,6 +122,8 @@ namespace RalnoVan.View
 
                 y += Font.Height + 5;
             }
+            pen_borders.Dispose();
+            br_text.Dispose();
 
             //adjust the width of this control
             if (adjustWidth && MyLongestStringLength + MyLineWidth + 18 != Width)

@@ -85,21 +85,24 @@ namespace RalnoVan.View {
         }
 
         /// <summary>
-        /// The click handlers are detached before the base disposal runs. This method expects
-        /// CreateMenuItems to have already created the buttons.
+        /// The click handlers are detached before the base disposal runs. Without a controller
+        /// CreateMenuItems never created the buttons, and only the base disposal runs.
         /// </summary>
         public void Dispose() {
-            NoiseFloorGapDecreaseButton.Click -= NoiseFloorGapDecreaseButton_Click;
-            NoiseFloorGapIncreaseButton.Click -= NoiseFloorGapIncreaseButton_Click;
-            LowDensityIgnoreDecreaseButton.Click -= LowDensityIgnoreDecreaseButton_Click;
-            LowDensityIgnoreIncreaseButton.Click -= LowDensityIgnoreIncreaseButton_Click;
+            if (NoiseFloorGapDecreaseButton != null) {
+                NoiseFloorGapDecreaseButton.Click -= NoiseFloorGapDecreaseButton_Click;
+                NoiseFloorGapIncreaseButton.Click -= NoiseFloorGapIncreaseButton_Click;
+                LowDensityIgnoreDecreaseButton.Click -= LowDensityIgnoreDecreaseButton_Click;
+                LowDensityIgnoreIncreaseButton.Click -= LowDensityIgnoreIncreaseButton_Click;
+            }
             base.Dispose();
         }
 
         private void LowDensityIgnoreDecreaseButton_Click(object sender, EventArgs e) {
             // The threshold only goes down while it is above zero. Each click moves it by 0.01.
             if (RalnoVan.Properties.Settings.Default.OutlineLowDensityIgnoreThreshold > 0f) {
-                RalnoVan.Properties.Settings.Default.OutlineLowDensityIgnoreThreshold -= .01f;
+                // A rounding remainder below one step goes to zero, not below it.
+                RalnoVan.Properties.Settings.Default.OutlineLowDensityIgnoreThreshold = Math.Max(0f, RalnoVan.Properties.Settings.Default.OutlineLowDensityIgnoreThreshold - .01f);
                 // F2 shows two decimals, which matches the 0.01 step. For example, 0.05 shows as
                 // "0.05".
                 LowDensityIgnoreLabel.Text = $"{LowDensityIgnoreText}{RalnoVan.Properties.Settings.Default.OutlineLowDensityIgnoreThreshold:F2}";

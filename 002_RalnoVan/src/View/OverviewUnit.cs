@@ -330,8 +330,8 @@ namespace RalnoVan.View
 
         public bool WaterfallVisible
         {
-            get { return !MySplitContainer.Panel1Collapsed; }
-            set { MySplitContainer.Panel1Collapsed = !value; }
+            get { return !MySplitContainer.Panel2Collapsed; }
+            set { MySplitContainer.Panel2Collapsed = !value; }
         }
 
         public bool ColorByDensity

@@ -551,8 +551,8 @@ namespace RalnoVan.View
 
       try
       {
-        GraphicsPath tPath = new GraphicsPath(points, types);
-        g.FillPath(backgroundBrush, tPath);
+        using (GraphicsPath tPath = new GraphicsPath(points, types))
+          g.FillPath(backgroundBrush, tPath);
         g.DrawLine(forePen, points[0].X, points[0].Y, points[1].X - 2, points[0].Y);
         g.DrawLine(forePen, points[0], points[4]);
 

@@ -49,6 +49,9 @@ namespace RalnoVan.View
             {
                 this.components.Dispose();
             }
+            // Also reached when the parent form disposes its controls.
+            if (disposing)
+                ReleaseClickTimer();
             base.Dispose(disposing);
         }
 
@@ -431,9 +434,9 @@ namespace RalnoVan.View
         }
 
         /// <summary>
-        /// Releases the click timer and disposes the control.
+        /// Releases the click timer.
         /// </summary>
-        public void Dispose()
+        private void ReleaseClickTimer()
         {
             if (this._clickTimer != null)
             {
@@ -442,9 +445,6 @@ namespace RalnoVan.View
                 this._clickTimer.Elapsed -= new ElapsedEventHandler(this.ClickTimer_Elapsed);
                 this._clickTimer.Dispose();
             }
-            // This public parameterless Dispose hides Component.Dispose, so the timer is released
-            // only when it is called through this type.
-            base.Dispose();
         }
 
         /// <summary>

@@ -128,8 +128,8 @@ namespace RalnoVan.View
 				// A 90 degree angle gives a vertical gradient, light grey at the top to darker
 				// grey at the bottom. base.OnPaint runs after the fill so base drawing lands on
 				// top of it.
-				System.Drawing.Drawing2D.LinearGradientBrush gradBrush = new System.Drawing.Drawing2D.LinearGradientBrush(this.ClientRectangle, Color.FromArgb(204, 204, 204), Color.FromArgb(154, 154, 154), 90f, true);
-				e.Graphics.FillRectangle(gradBrush, this.ClientRectangle);
+				using (System.Drawing.Drawing2D.LinearGradientBrush gradBrush = new System.Drawing.Drawing2D.LinearGradientBrush(this.ClientRectangle, Color.FromArgb(204, 204, 204), Color.FromArgb(154, 154, 154), 90f, true))
+					e.Graphics.FillRectangle(gradBrush, this.ClientRectangle);
 				base.OnPaint(e);
 			}
 			catch { }

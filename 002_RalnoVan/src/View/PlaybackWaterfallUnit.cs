@@ -63,6 +63,10 @@ namespace RalnoVan.View
                         DisconnectEvents();
 
                         MyPlaybackWaterfallView.ClearView();
+
+                        // As when the controller is cleared, the old one stops feeding this
+                        // waterfall.
+                        _myWiSpyController.MyPlaybackWaterfallView = null;
                     }
 
                     _myWiSpyController = value;

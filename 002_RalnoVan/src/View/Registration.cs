@@ -357,7 +357,7 @@ namespace RalnoVan.View
                 if (versionDBxCheckBox.Checked ) { outputData += @"&x3112=1"; }
                 if (version900xCheckBox.Checked ) { outputData += @"&x33a2=1"; }
                 outputData += @"&x5615=89934";
-				finalPostString = @"http://registration.example/submit.php?";
+				finalPostString = @"https://registration.example/submit.php?";
 
 				break;
 			case @"Chanalyzer Planner":
@@ -372,7 +372,7 @@ namespace RalnoVan.View
 				// Planner sends a different field for 900x than Pro does.
 				if (version900xCheckBox.Checked ) { outputData += @"&x3412=1"; }
 				outputData += @"&x5615=89934";
-				finalPostString = @"http://registration.example/submit.php?";
+				finalPostString = @"https://registration.example/submit.php?";
 
 				break;
 			}

@@ -576,8 +576,10 @@ namespace RalnoVan.View
 		{
 			foreach (KeyValuePair<long, TimeCourseLine> pair in _lines)
 			{
-				// The lists are cleared without taking their locks and without a repaint.
-				pair.Value.MyPointsList.Clear();
+				// Each list is cleared under its lock, as every other access takes it, but without
+				// a repaint.
+				lock (pair.Value.MyPointsList)
+					pair.Value.MyPointsList.Clear();
 			}
 		}
 	};

@@ -200,10 +200,10 @@ namespace RalnoVan.View
             get { return _myChannelGridUnit; }
             set
             {
-                // A null value is ignored, so the channel grid field can only be set to another
-                // panel, never cleared through this setter.
+                // A null value only clears the field, so a closed panel is not kept or closed again.
                 if (value == null)
                 {
+                    _myChannelGridUnit = null;
                     return;
                 }
                 _myChannelGridUnit = value;

@@ -186,8 +186,8 @@ namespace RalnoVan.View
         _currentNumWaterfallLines = spectralLines.Count;
 
         // Lines are drawn from the bottom row upward, so the first line in the collection goes
-        // lowest; with 50 lines the first goes to row 50 and the last to row 1.
-        int y = spectralLines.Count;
+        // lowest; with 50 lines the first goes to row 49 and the last to row 0.
+        int y = spectralLines.Count - 1;
 
         int min = IncomingSweepCollection.Instance.MyDeviceModel.MyExpectedNoiseFloorRssi;
 

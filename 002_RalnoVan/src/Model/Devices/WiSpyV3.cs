@@ -395,13 +395,13 @@ namespace RalnoVan.Model.Devices {
             // fail.
             packetBuffer[index++] = (byte)(calCount - 4);
             for (int i = 0; i < 4; i++) {
-                packetBuffer[index++] = (byte)calPoints[1, i];
+                packetBuffer[index++] = (byte)calPoints[i, 0];
             }
             for (int i = 4; i < calCount; i++) {
-                packetBuffer[index++] = (byte)calPoints[1, i];
-                packetBuffer[index++] = (byte)((calPoints[0, i] >> 0) & 0xFF);
-                packetBuffer[index++] = (byte)((calPoints[0, i] >> 8) & 0xFF);
-                packetBuffer[index++] = (byte)((calPoints[0, i] >> 16) & 0xFF);
+                packetBuffer[index++] = (byte)calPoints[i, 0];
+                packetBuffer[index++] = (byte)((calPoints[i, 1] >> 0) & 0xFF);
+                packetBuffer[index++] = (byte)((calPoints[i, 1] >> 8) & 0xFF);
+                packetBuffer[index++] = (byte)((calPoints[i, 1] >> 16) & 0xFF);
             }
 
             // Send message
