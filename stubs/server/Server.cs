@@ -1,5 +1,5 @@
-// Stand-in for the web servers RalnoVan talks to (news page, version document, registration
-// form): a tiny HTTP/1.1 server bound to 127.0.0.1. It serves the files of its root folder
+// Stand-in for the web servers RalnoVan talks to over plain HTTP (news page, version document;
+// the registration form's address is HTTPS and is not served): a tiny HTTP/1.1 server bound to 127.0.0.1. It serves the files of its root folder
 // (default: the www folder beside Server.csproj), answers a missing file with 404, and logs every
 // POST body on one line to standard output and to posts.log in the root folder, answering "OK".
 // It also acts as an HTTP proxy target: a request line carrying an absolute URL

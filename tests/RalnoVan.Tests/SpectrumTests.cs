@@ -103,6 +103,23 @@ namespace RalnoVan.Tests
         }
 
         [Fact]
+        public void AChannelTableClosedWithItsWindowDropsAnUpdateThatComesLate()
+        {
+            var unit = new ChannelGridUnit(_session.Controller);
+            using (var window = new Form())
+            {
+                window.Controls.Add(unit);
+                window.Show();
+                unit.Close();
+            }
+            Exception error = null;
+            var player = new Thread(() => { try { unit.UpdateChannelData(); } catch (Exception e) { error = e; } });
+            player.Start();
+            player.Join();
+            Assert.Null(error);
+        }
+
+        [Fact]
         public void TheOutlineButtonsChangeTheGapAndThreshold()
         {
             var outline = _session.Views.MyOutlineUnit;

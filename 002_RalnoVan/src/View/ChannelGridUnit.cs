@@ -94,8 +94,13 @@ namespace RalnoVan.View
 			if (this.MyChannelGridView.InvokeRequired)
 			{
 				// Re-enters on the UI thread because the lookups and grid invalidation must run
-				// there. RebuildModel calls this from a new thread.
-				this.MyChannelGridView.BeginInvoke(new UpdateChannelDataDelegate(this.UpdateChannelData));
+				// there. RebuildModel calls this from a new thread. A grid closed meanwhile has no
+				// window handle left, and the update is dropped.
+				try
+				{
+					this.MyChannelGridView.BeginInvoke(new UpdateChannelDataDelegate(this.UpdateChannelData));
+				}
+				catch (InvalidOperationException) { }
 				return;
 			}
 			// Holds the channel list lock while mutating values, the same lock the network-count
@@ -215,7 +220,11 @@ namespace RalnoVan.View
 			// if called from a background thread, call update again on UI thread
 			if (this.MyChannelGridView.InvokeRequired)
 			{
-				this.MyChannelGridView.BeginInvoke(new UpdateChannelSparklinesDelegate(this.UpdateChannelSparklines), new object[] { sweepData });
+				try
+				{
+					this.MyChannelGridView.BeginInvoke(new UpdateChannelSparklinesDelegate(this.UpdateChannelSparklines), new object[] { sweepData });
+				}
+				catch (InvalidOperationException) { }
 				return;
 			}
 
