@@ -110,8 +110,9 @@ namespace RalnoVan
                 // Wakes the worker on the stop handle; it returns without draining anything still
                 // queued.
                 _ = StopEvent.Set();
-                // Gives the worker one second to leave on its own before it is aborted.
-                bool stopped = _myNotifierThread.Join(1000);
+                // Gives the worker one second to leave on its own before it is aborted. A worker
+                // that Initialize never started has nothing to wait for.
+                bool stopped = _myNotifierThread.ThreadState == ThreadState.Unstarted || _myNotifierThread.Join(1000);
                 if (!stopped)
                     _myNotifierThread.Abort();
                 StopEvent.Close();

@@ -150,7 +150,7 @@ namespace RalnoVan.Controller
                 }
                 // Get the Average in the array index (find in what array, & uses a binary search)
                 var avg = Array.BinarySearch(toPowerArray, avgPower/totalCount);
-                this.MyAverageRssi = avg > 0 ? avg : ~avg;
+                this.MyAverageRssi = avg >= 0 ? avg : ~avg;
             }
         }
 

@@ -231,8 +231,11 @@ namespace RalnoVan.Controller
                             catch (IndexOutOfRangeException)
                             {
                                 // Returning from here still runs the finally block below, so the
-                                // lock is released. Power already added for this sweep stays in
-                                // the accumulator.
+                                // lock is released. The power this sweep already added and its
+                                // count are taken back, so the next line is not skewed.
+                                for (int j = 0; j < i; j++)
+                                    MyNextWaterfallLineAggregatedPower[j] -= lookupTable[s[j]];
+                                MyNextWaterfallLineAggregationCount--;
                                 return false;
                             }
                         }

@@ -637,7 +637,7 @@ namespace RalnoVan.Controller
                                 // insertion point, and ~ turns that back into the index of the
                                 // next larger power. For example, a result of -6 gives 5.
                                 int avgIndex = Array.BinarySearch(rssiToPowerLut, avgPower);
-                                if (avgIndex <= 0)
+                                if (avgIndex < 0)
                                     AveragePowerInRssi[i] = ~avgIndex; // set to index of missing avgIndex
                                 else
                                     AveragePowerInRssi[i] = avgIndex;
@@ -692,7 +692,7 @@ namespace RalnoVan.Controller
                     {
                         double avgPower = AggregatedPower[i] / sweepCount;
                         int avgIndex = Array.BinarySearch(rssiToPowerLut, avgPower);
-                        if (avgIndex <= 0)
+                        if (avgIndex < 0)
                             AveragePowerInRssi[i] = ~avgIndex; // set to index of missing avgIndex
                         else
                             AveragePowerInRssi[i] = avgIndex;

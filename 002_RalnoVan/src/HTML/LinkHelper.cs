@@ -38,7 +38,7 @@ namespace RalnoVan.HTML
             }
             catch (Exception)
             {
-                _ = MessageBox.Show(@"There was an error opening the link on the page:\n\n" + url, @"RalnoVan WiSPy");
+                _ = MessageBox.Show("There was an error opening the link on the page:\n\n" + url, @"RalnoVan WiSPy");
             }
         }
     }

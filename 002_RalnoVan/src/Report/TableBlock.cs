@@ -127,15 +127,20 @@ namespace RalnoVan.Report
                 else { return; }
 
                 // Prepare the thumbnail image
-                Bitmap thumbnail = new Bitmap(r.Width, r.Height);
-                view.DrawToBitmap(thumbnail, r);
-                this.MyThumbnailImage = ScaleImage(r.Width / 2, r.Height / 2, thumbnail);
-                defaultColor = thumbnail.GetPixel(0, 0);
+                // The full-size capture and the thumbnail it replaces are released.
+                using (Bitmap thumbnail = new Bitmap(r.Width, r.Height))
+                {
+                    view.DrawToBitmap(thumbnail, r);
+                    if (this.MyThumbnailImage != null) this.MyThumbnailImage.Dispose();
+                    this.MyThumbnailImage = ScaleImage(r.Width / 2, r.Height / 2, thumbnail);
+                    defaultColor = thumbnail.GetPixel(0, 0);
+                }
             }
 
             // Prepare the thumbnail for the case where no table has been populated.
             if (view != null && defaultColor == Color.FromArgb(255, view.BackColor))
             {
+                this.MyThumbnailImage.Dispose();
                 if (MyBaseView.DisplayedName == Resources.WIFI_NETWORKS_METAINFO_NAME) { this.MyThumbnailImage = Resources.NetworksTable; }
                 if (MyBaseView.DisplayedName == Resources.WIFI_CHANNELS_METAINFO_NAME) { this.MyThumbnailImage = Resources.ChannelsTable; }
             }

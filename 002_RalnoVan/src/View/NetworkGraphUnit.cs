@@ -338,12 +338,15 @@ namespace RalnoVan.View
             Bitmap image = new Bitmap(width, height);
             Graphics graphics = Graphics.FromImage(image);
             graphics.Clear(scheme.BackColor);
-            graphics.DrawImage(this.MyTimeCourseGraph.GetReportImage(scheme, networksLegendWidth, height), 0, 0);
-            graphics.DrawImage(this.MyNetworksLegend.GetReportImage(scheme, this.MyNetworksLegend.Width, this.MyNetworksLegend.Height), networksLegendWidth, 0);
+            using (Image graphImage = this.MyTimeCourseGraph.GetReportImage(scheme, networksLegendWidth, height))
+                graphics.DrawImage(graphImage, 0, 0);
+            using (Image legendImage = this.MyNetworksLegend.GetReportImage(scheme, this.MyNetworksLegend.Width, this.MyNetworksLegend.Height))
+                graphics.DrawImage(legendImage, networksLegendWidth, 0);
             if (ApplicationProperties.IsTrial)
             {
                 SpectrumAnalyzerView.DrawWatermark(graphics, new Rectangle(0, 0, width, height), this.Font, scheme);
             }
+            graphics.Dispose();
             return image;
         }
 

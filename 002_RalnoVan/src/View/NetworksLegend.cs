@@ -99,8 +99,8 @@ namespace RalnoVan.View
 
             // With a longest name of 80 px the box is 80 + 10 + 15 = 105 px wide.
             var rec = new Rectangle(0, 12, (int)MyLongestStringLength + MyLineWidth + 15, y - Font.Height + 5);
-            g.DrawRectangle(pen_borders, rec);
             g.FillRectangle(br_text, rec);
+            g.DrawRectangle(pen_borders, rec);
 
             //reset y for the following loop
             y = 20;
@@ -143,6 +143,7 @@ namespace RalnoVan.View
             g.Clear(scheme.BackColor);
 
             this.Draw(g, scheme, false);
+            g.Dispose();
 
             return image;
         }

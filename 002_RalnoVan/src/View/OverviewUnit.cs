@@ -51,6 +51,9 @@ namespace RalnoVan.View
             {
                 components.Dispose();
             }
+            // The data player is a long-lived singleton, so its handler is removed here too.
+            if (disposing)
+                DisconnectEvents();
             base.Dispose(disposing);
         }
 

@@ -347,8 +347,9 @@ namespace RalnoVan.View
     {
       // Maps an x offset linearly onto the recorded span from the collection's tail time to its
       // head time. Example: a 400 px working width, x = 100 and a 60 s recorded span give a result
-      // 15 s after the tail time. The x offset is used as given, without subtracting
-      // WorkingRect.Left.
+      // 15 s after the tail time. The x offset is taken from WorkingRect.Left and kept inside the
+      // bar, so a release past either edge maps to the tail or head time.
+      xPosition = Math.Max(0, Math.Min(xPosition - WorkingRect.Left, WorkingRect.Width));
       TimeSpan positionTime = TimeSpan.FromTicks((long)(xPosition * (IncomingSweepCollection.Instance.MyHeadTime.Ticks - IncomingSweepCollection.Instance.MyTailTime.Ticks) / WorkingRect.Width));
       return (IncomingSweepCollection.Instance.MyTailTime + positionTime);
     }

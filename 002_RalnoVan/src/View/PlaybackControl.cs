@@ -378,10 +378,12 @@ namespace RalnoVan.View
         /// <param name="e">Click event</param>
         protected virtual void OnDecreaseTimeButtonClick(object sender, EventArgs e)
         {
-            // The flag is cleared before the span changes, so only one change happens per timer
-            // period however fast the user clicks. It is set again only by ClickTimer_Elapsed.
+            // The flag is cleared before the span changes and the timer restarts, so the next
+            // change waits a whole timer period however fast the user clicks. It is set again
+            // only by ClickTimer_Elapsed.
             if (_canChangeTime)
             {
+                _clickTimer.Stop();
                 _clickTimer.Start();
                 _canChangeTime = false;
                 this.DecreaseTimeSpan();
@@ -398,6 +400,7 @@ namespace RalnoVan.View
             // so an increase also blocks a decrease until the timer elapses.
             if (_canChangeTime)
             {
+                _clickTimer.Stop();
                 _clickTimer.Start();
                 _canChangeTime = false;
                 this.IncreaseTimeSpan();

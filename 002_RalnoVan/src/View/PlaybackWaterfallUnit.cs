@@ -214,6 +214,10 @@ namespace RalnoVan.View
             {
                 components.Dispose();
             }
+            // The data player and its window are long-lived singletons, so their handlers are
+            // removed here too.
+            if (disposing)
+                DisconnectEvents();
             base.Dispose(disposing);
         }
 

@@ -287,6 +287,8 @@ namespace RalnoVan.View
                     g.DrawLine(thin, graphRect.Left, y, graphRect.Left + MyPopupSpacing, y + MyPopupSpacing);
                     g.DrawLine(thin, graphRect.Right - 1, y, graphRect.Right - 1 - MyPopupSpacing, y + MyPopupSpacing);
                 }
+                brush.Dispose();
+                thin.Dispose();
             }
         }
 

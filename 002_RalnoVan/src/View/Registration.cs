@@ -313,13 +313,16 @@ namespace RalnoVan.View
 					outputStream.Close();
 
 					// Retrieve any response just in case.
-					var response = webRequest.GetResponse();
-					outputStream = response.GetResponseStream();
-					var inputStream = new StreamReader(outputStream);
-					string output = inputStream.ReadToEnd();
-					inputStream.Close();
-					outputStream.Close();
-					response.Close();
+					// The response and its stream are released even when reading fails.
+					using (var response = webRequest.GetResponse())
+					{
+						outputStream = response.GetResponseStream();
+						var inputStream = new StreamReader(outputStream);
+						string output = inputStream.ReadToEnd();
+						inputStream.Close();
+						outputStream.Close();
+						response.Close();
+					}
 				}
 				catch (WebException)
 				{

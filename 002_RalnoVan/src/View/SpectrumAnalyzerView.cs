@@ -1113,8 +1113,8 @@ namespace RalnoVan.View
 
         private void FindThisSignalToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            int startFreq = 0;
-            int stopFreq = 0;
+            int startFreq = -1;
+            int stopFreq = -1;
             if (ConfigIsDisplayed)
             {
                 startFreq = ConvertMouseXToFreqPoint(ConfigPoint1.X);
@@ -1124,10 +1124,10 @@ namespace RalnoVan.View
             // Clears the selection before the event is raised, so handlers see an empty overlay.
             UpdateConfigPoints(Point.Empty, Point.Empty);
 
-            // An index of 0 is treated as "no selection", so a range that starts exactly at the
-            // first reading is never sent.
-            if (startFreq != 0
-                    && stopFreq != 0)
+            // An index of -1 means no selection, so a range that starts exactly at the first
+            // reading is still sent.
+            if (startFreq != -1
+                    && stopFreq != -1)
             {
                 InvokeDevFinderZoomEvent(startFreq, stopFreq);
             }

@@ -401,6 +401,9 @@ namespace RalnoVan.View
 				axisTickPen.DashStyle = DashStyle.Solid;
 				g.DrawLine(axisTickPen, graphRect.Left - 3, y, graphRect.Left, y);
 			}
+			axisTickPen.Dispose();
+			axisTextBrush.Dispose();
+			myMatrix.Dispose();
 		}
 
 		private void DrawXAxis(ref Graphics g, Rectangle graphRect, ColorScheme scheme)
@@ -464,6 +467,8 @@ namespace RalnoVan.View
 					g.DrawString(axisText, this.Font, axisTextBrush, x - (textSize.Width / 2), yRenderStart + 4);
 				}
 			}
+			axisTickPen.Dispose();
+			axisTextBrush.Dispose();
 		}
 
 		private void DrawLines(ref Graphics g, Rectangle graphRect, bool drawSelected)
